@@ -6,7 +6,7 @@ using Welririx.Billing;
 using Welririx.Resources;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.Core.Configuration;
 using Welririx.Core.User;
 using Welririx.Sql;

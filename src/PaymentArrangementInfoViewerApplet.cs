@@ -1645,10 +1645,8 @@ namespace Welririx.Billing
 				EnumerableRowCollection<DataRow> rc = from c in dtArrangementTransaction.AsEnumerable()
 										orderby c.Field<DateTime?>("gcTransactionDate")
 										select c;
-				DataView dv = rc.AsDataView();
-				foreach(DataRowView drvRow in dv)
+				foreach(DataRow dr in rc)
 				{
-					DataRow dr = drvRow.Row;
 					// Amounts from deleted rows still count toward the running balance here,
 					// although those rows are not shown.
 					if(dr["gcAmount"] != null && dr["gcAmount"] is Decimal)

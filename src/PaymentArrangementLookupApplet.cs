@@ -4,7 +4,7 @@ using Welririx.Billing;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Configuration;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.Core.User;
 using Welririx.Resources;
 using Welririx.Search;

@@ -2,7 +2,7 @@ using System;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Configuration;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.Core.User;
 using Welririx.Presentation;
 using Welririx.UI.Web.Controls;

@@ -2,7 +2,7 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Configuration;
 using Welririx.Core.User;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.Resources;

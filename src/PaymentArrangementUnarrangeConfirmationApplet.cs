@@ -8,7 +8,7 @@ using Welririx.Core.Business;
 using Welririx.Core.Configurator;
 using Welririx.Core.DataPortal;
 using Welririx.Core.Metadata;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 

@@ -1,0 +1,32 @@
+// Stand-in for Welririx platform namespaces that src imports but uses nothing from;
+// each needs one type to exist.
+namespace Welririx.Core.Configuration { /// <summary>Marks the namespace.</summary>
+	public static class ConfigurationNamespace { } }
+namespace Welririx.Core.Configurator { /// <summary>Marks the namespace.</summary>
+	public static class ConfiguratorNamespace { } }
+namespace Welririx.Core.DataPortal { /// <summary>Marks the namespace.</summary>
+	public static class DataPortalNamespace { } }
+namespace Welririx.Core.Logging { /// <summary>Marks the namespace.</summary>
+	public static class LoggingNamespace { } }
+namespace Welririx.Core.Metadata { /// <summary>Marks the namespace.</summary>
+	public static class MetadataNamespace { } }
+namespace Welririx.Core.Resources { /// <summary>Marks the namespace.</summary>
+	public static class ResourcesNamespace { } }
+namespace Welririx.Core.User { /// <summary>Marks the namespace.</summary>
+	public static class UserNamespace { } }
+namespace Welririx.Core.ClassAttributes { /// <summary>Marks the namespace.</summary>
+	public static class ClassAttributesNamespace { } }
+namespace Welririx.Logging { /// <summary>Marks the namespace.</summary>
+	public static class LoggingNamespace { } }
+namespace Welririx.Presentation { /// <summary>Marks the namespace.</summary>
+	public static class PresentationNamespace { } }
+namespace Welririx.Presentation.WebControl { /// <summary>Marks the namespace.</summary>
+	public static class WebControlNamespace { } }
+namespace Welririx.SnapIn { /// <summary>Marks the namespace.</summary>
+	public static class SnapInNamespace { } }
+namespace Welririx.Sql { /// <summary>Marks the namespace.</summary>
+	public static class SqlNamespace { } }
+namespace Welririx.Sql.Transactions { /// <summary>Marks the namespace.</summary>
+	public static class TransactionsNamespace { } }
+namespace Welririx.UI.Web.Controls.BusinessLogic { /// <summary>Marks the namespace.</summary>
+	public static class BusinessLogicNamespace { } }
