@@ -14,7 +14,7 @@ namespace Welririx.Billing.Example
 	public static class Program
 	{
 		private const string m_HELP = @"Commands:
-  open <moniker> [args]          open an applet (args: numbers, true, false, null or text)
+  open <moniker> [args]          open an applet (args: numbers, true, false, null or text; ""12"" is text)
   set <control> <value>          type a value (a check box takes true/false)
   click <control>                click a button or link, or raise a box's popup
   select|unselect <grid> <keys>  select or unselect grid rows by key
@@ -93,6 +93,7 @@ namespace Welririx.Billing.Example
 		private static object Argument(string p_sText)
 		{
 			int iValue;
+			if (p_sText.Length > 1 && p_sText.StartsWith("\"") && p_sText.EndsWith("\"")) return p_sText.Substring(1, p_sText.Length - 2);
 			if (Int32.TryParse(p_sText, out iValue)) return iValue;
 			if (p_sText == "true" || p_sText == "false") return p_sText == "true";
 			return p_sText == "null" ? null : p_sText;
@@ -105,6 +106,7 @@ namespace Welririx.Billing.Example
 
 		private static string Text(object p_objValue)
 		{
+			if (p_objValue is Welririx.UI.Web.Controls.GridState) return "grid " + ((Welririx.UI.Web.Controls.GridState)p_objValue).ID + " with rows " + String.Join(",", ((Welririx.UI.Web.Controls.GridState)p_objValue).SelectedRows.Cast<Welririx.UI.Web.Controls.GridState.GridRow>().Select(r => Converter.CastToString(r.Cells[0].Value)).ToArray()) + " selected";
 			if (p_objValue is DateTime) return ((DateTime)p_objValue).ToShortDateString();
 			if (p_objValue is decimal || p_objValue is double) return String.Format("{0:0.00}", p_objValue);
 			return Converter.CastToString(p_objValue);
@@ -144,6 +146,7 @@ namespace Welririx.Billing.Example
 			if (p_objHost.Returned != null)
 			{
 				Console.WriteLine("returned from " + p_objHost.ReturnedFrom + ": " + (p_objHost.Returned.Length == 0 ? "(nothing)" : String.Join(", ", p_objHost.Returned.Select(Text).ToArray())));
+				p_objHost.Returned = null;
 			}
 			if (p_objHost.LastResult != null && !p_objHost.LastResult.IsSuccess)
 			{

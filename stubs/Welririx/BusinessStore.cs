@@ -94,6 +94,13 @@ namespace Welririx.Billing
 				dtTable.PrimaryKey = new[] { dtTable.Columns[0] };
 			}
 			m_Data.ReadXml(p_sDataFile, XmlReadMode.IgnoreSchema);
+			foreach (DataTable dtTable in m_Data.Tables)
+			{
+				foreach (DataRow drRow in dtTable.Rows)
+				{
+					foreach (DataColumn dcColumn in dtTable.Columns.Cast<DataColumn>().Where(c => drRow[c] is DBNull)) drRow[dcColumn] = dcColumn.DefaultValue;
+				}
+			}
 			m_Data.AcceptChanges();
 		}
 
@@ -122,6 +129,21 @@ namespace Welririx.Billing
 		public DataRow Row(string p_sTable, object p_objKey)
 		{
 			return Table(p_sTable).Rows.Find(p_objKey);
+		}
+
+		public IBillType BillType(int p_iBillTypeKey)
+		{
+			DataRow drBillType = Row("BillType", p_iBillTypeKey);
+			return new BillTypeInfo { BillTypeKey = p_iBillTypeKey, BillType = drBillType == null ? "" : (string)drBillType["BillType"] };
+		}
+
+		/// <summary>
+		/// An enum member stored by name; an empty cell gives the first member.
+		/// </summary>
+		public T Enum<T>(object p_objCell)
+		{
+			string sName = Converter.CastToString(p_objCell);
+			return sName.Length == 0 ? default(T) : (T)System.Enum.Parse(typeof(T), sName);
 		}
 
 		public IEmployee Employee(string p_sEmployeeID)

@@ -73,7 +73,7 @@ namespace Welririx.UI.Web
 		/// <summary>
 		/// The values the last closed window returned, and its title.
 		/// </summary>
-		public object[] Returned { get; private set; }
+		public object[] Returned { get; set; }
 		public string ReturnedFrom { get; private set; }
 
 		/// <summary>
@@ -337,7 +337,7 @@ namespace Welririx.UI.Web
 			List<object> lstArgs = new List<object>(p_arrArgs ?? new object[0]);
 			while (true)
 			{
-				MethodInfo objMethod = BestMethod(p_objTarget.GetType(), p_sMethod, lstArgs);
+				MethodInfo objMethod = BestMethod(p_objTarget.GetType(), p_sMethod, lstArgs, p_bDropTrailing);
 				if (objMethod != null)
 				{
 					ParameterInfo[] arrParameters = objMethod.GetParameters();
@@ -354,16 +354,16 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// The public method of that name that takes the arguments best; methods that the framework's
-		/// abstract base classes declare and the applet does not override are left out.
+		/// The public method of that name that takes the arguments best; for InitView, methods that the
+		/// framework's abstract base classes declare and the applet does not override are left out.
 		/// </summary>
-		private static MethodInfo BestMethod(Type p_objType, string p_sMethod, List<object> p_lstArgs)
+		private static MethodInfo BestMethod(Type p_objType, string p_sMethod, List<object> p_lstArgs, bool p_bOwnOnly)
 		{
 			MethodInfo objBest = null;
 			int iBest = 0;
 			foreach (MethodInfo objMethod in p_objType.GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == p_sMethod))
 			{
-				if (objMethod.DeclaringType.IsAbstract && objMethod.DeclaringType.Assembly == typeof(Host).Assembly) continue;
+				if (p_bOwnOnly && objMethod.DeclaringType.IsAbstract && objMethod.DeclaringType.Assembly == typeof(Host).Assembly) continue;
 				ParameterInfo[] arrParameters = objMethod.GetParameters();
 				int iScore = 1;
 				if (arrParameters.Length == 1 && arrParameters[0].ParameterType == typeof(object[]))
