@@ -82,6 +82,11 @@ namespace Welririx.Billing
                     // Assign the DeserializedPaymentArrangementRunTaskCondition object to m_PaymentArrangementRunConfig
                     m_PaymentArrangementRunConfig = (PaymentArrangementReviewTaskCondition)oXS.Deserialize(oSrReader);
                 }
+                else
+                {
+                    // An empty configuration is a new task, which starts from a new condition.
+                    m_PaymentArrangementRunConfig = new PaymentArrangementReviewTaskCondition();
+                }
 
                 this.SaveStateValue(m_SVPAYMENTARRANGEMENTRUNTASKCONDITION, m_PaymentArrangementRunConfig);
             }

@@ -41,8 +41,8 @@ namespace Welririx.Billing.Tests
 		{
 			string[] arrCommon =
 			{
-				Row("Employee", "EmployeeID=JSMITH", "Name=John Smith", "Rights=35397,35418,35419,35420,35421,35422,35423,35427,35428,35429"),
-				Row("Employee", "EmployeeID=MJONES", "Name=Mary Jones", "Rights="),
+				Row("Employee", "EmployeeID=JSMITH", "FirstName=John", "LastName=Smith", "Rights=35397,35418,35419,35420,35421,35422,35423,35427,35428,35429"),
+				Row("Employee", "EmployeeID=MJONES", "FirstName=Mary", "LastName=Jones", "Rights="),
 				Row("AgingBlocksSetup", "AgingBlocksKey=1000", "AgingBlock1=30", "AgingBlock2=60", "AgingBlock3=90", "AgingBlock4=120"),
 				Row("BillType", "BillTypeKey=2", "BillType=Water"),
 				Row("BillType", "BillTypeKey=3", "BillType=Sewer"),

@@ -54,7 +54,7 @@ namespace Welririx.Billing
 		/// </summary>
 		private static readonly string[][] m_Schema = new string[][]
 		{
-			new[] { "Employee", "EmployeeID:string", "Name:string", "Rights:string" },
+			new[] { "Employee", "EmployeeID:string", "FirstName:string", "MiddleName:string", "LastName:string", "Rights:string" },
 			new[] { "Account", "AccountKey:int", "Number:string", "ServiceAddress:string", "MeterReadingCycle:string", "MeterReadingRoute:string" },
 			new[] { "BillType", "BillTypeKey:int", "BillType:string" },
 			new[] { "Bill", "BillKey:int", "AccountKey:int", "BillTypeKey:int", "BillDate:DateTime", "DueDate:DateTime" },
@@ -149,7 +149,7 @@ namespace Welririx.Billing
 		public IEmployee Employee(string p_sEmployeeID)
 		{
 			DataRow drEmployee = Row("Employee", p_sEmployeeID ?? "");
-			return new Employee { EmployeeID = p_sEmployeeID ?? "", Name = drEmployee == null ? "" : (string)drEmployee["Name"] };
+			return new Employee { EmployeeID = p_sEmployeeID ?? "", Name = drEmployee == null ? "" : drEmployee["FirstName"] + " " + drEmployee["LastName"] };
 		}
 
 		/// <summary>
