@@ -179,7 +179,9 @@ namespace Welririx.Billing.Example
 			}
 			else if (!(p_objControl.Parent is TextTemplate))
 			{
-				Console.WriteLine("  " + sName + " = " + Text(p_objWindow.ValueOf(p_objControl)) + sState);
+				DropDownBox objDropDown = p_objControl as DropDownBox;
+				string sOptions = objDropDown == null ? "" : " (options: " + String.Join(", ", objDropDown.Items.Select(i => i.Value).ToArray()) + ")";
+				Console.WriteLine("  " + sName + " = " + Text(p_objWindow.ValueOf(p_objControl)) + sState + sOptions);
 			}
 		}
 	}

@@ -193,9 +193,20 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
+		/// <summary>
+		/// Shows the components' values again after an event; the to-do page also updates its list
+		/// once nothing the event opened is waiting.
+		/// </summary>
 		private void Refresh(VisualApplet p_objApplet)
 		{
-			if (p_objApplet.Window != null && m_Windows.Contains(p_objApplet.Window)) p_objApplet.Window.FillBound();
+			if (p_objApplet.Window == null || !m_Windows.Contains(p_objApplet.Window)) return;
+			p_objApplet.Window.FillBound();
+			IToDoList objList = p_objApplet as IToDoList;
+			if (objList != null && Top == p_objApplet.Window && Box == null)
+			{
+				Grid objGrid = p_objApplet.Window.FindFirst<Grid>();
+				Call(() => objList.UpdateToDoListGrid(Window.DecoratedName(objGrid), objGrid.State, User, new StringDictionary()));
+			}
 		}
 		#endregion
 
@@ -207,6 +218,10 @@ namespace Welririx.UI.Web
 		{
 			Window objWindow = Top;
 			Control objControl = objWindow == null ? null : (objWindow.Resolve(p_sName, false) ?? objWindow.Resolve(p_sName, true));
+			if (EventOf(objControl, "HostAction") == "Close")
+			{
+				return Close();
+			}
 			string sMethod = EventOf(objControl, "OnClick", "OnChange", "OnPopup");
 			if (sMethod == null)
 			{
@@ -472,6 +487,7 @@ namespace Welririx.UI.Web
 			objContainer.Controls.Add(objGrid);
 			Welririx.UI.Web.Controls.Button objAction = new Welririx.UI.Web.Controls.Button();
 			objAction.ID = "todoaction";
+			objAction.Text = "Actions";
 			objWindow.Page.Controls.Add(objAction);
 			objWindow.Page.Controls.Add(objContainer);
 			objApplet.m_Window = objWindow;
