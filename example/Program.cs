@@ -31,6 +31,7 @@ namespace Welririx.Billing.Example
 
 		public static int Main(string[] p_arrArgs)
 		{
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
 			string sFolder = AppDomain.CurrentDomain.BaseDirectory;
 			string sData = p_arrArgs.Length > 0 ? p_arrArgs[0] : Path.Combine(sFolder, "Data.xml");
 			string sUser = p_arrArgs.Length > 1 ? p_arrArgs[1] : "JSMITH";
@@ -181,7 +182,9 @@ namespace Welririx.Billing.Example
 			{
 				DropDownBox objDropDown = p_objControl as DropDownBox;
 				string sOptions = objDropDown == null ? "" : " (options: " + String.Join(", ", objDropDown.Items.Select(i => i.Value).ToArray()) + ")";
-				Console.WriteLine("  " + sName + " = " + Text(p_objWindow.ValueOf(p_objControl)) + sState + sOptions);
+				EditBox objEditBox = p_objControl as EditBox;
+				string sLabel = objEditBox == null || String.IsNullOrEmpty(objEditBox.LabelText) ? "" : " (" + objEditBox.LabelText + ")";
+				Console.WriteLine("  " + sName + sLabel + " = " + Text(p_objWindow.ValueOf(p_objControl)) + sState + sOptions);
 			}
 		}
 	}

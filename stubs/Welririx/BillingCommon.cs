@@ -79,16 +79,16 @@ namespace Welririx.Billing.BillingCommon
 	}
 
 	/// <summary>
-	/// What a pending line item means for an arrangement.
+	/// What a line item's pending state means for an arrangement.
 	/// </summary>
 	public class LineItemPendingStates : BusinessComponent, ILineItemPendingStates
 	{
 		public Result GetLineItemPendingStateAction(LineItemPendingStatus p_eStatus, long p_lLineItemKey, ref LineItemPendingStateAction p_eAction)
 		{
 			DataRow drLineItem = Store.Row("LineItem", p_lLineItemKey);
-			if (drLineItem == null || (string)drLineItem["PendingStatus"] != p_eStatus.ToString())
+			if (drLineItem == null || (string)drLineItem["PendingAction"] == "")
 			{
-				return Result.NoDataFound(this, "No line item " + p_lLineItemKey + " in " + p_eStatus);
+				return Result.NoDataFound(this, "No pending state for line item " + p_lLineItemKey);
 			}
 			p_eAction = (LineItemPendingStateAction)Enum.Parse(typeof(LineItemPendingStateAction), (string)drLineItem["PendingAction"]);
 			return Result.Success;

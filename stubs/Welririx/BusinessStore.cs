@@ -17,7 +17,18 @@ namespace Welririx.Billing
 	public class Employee : IEmployee
 	{
 		public string EmployeeID { get; set; }
-		public string Name { get; set; }
+
+		/// <summary>
+		/// The stored employee's first and last name.
+		/// </summary>
+		public string Name
+		{
+			get
+			{
+				DataRow drEmployee = Welririx.UI.Web.Host.Current.Business.Row("Employee", EmployeeID ?? "");
+				return drEmployee == null ? "" : drEmployee["FirstName"] + " " + drEmployee["LastName"];
+			}
+		}
 	}
 
 	/// <summary>
@@ -58,7 +69,7 @@ namespace Welririx.Billing
 			new[] { "Account", "AccountKey:int", "Number:string", "ServiceAddress:string", "MeterReadingCycle:string", "MeterReadingRoute:string" },
 			new[] { "BillType", "BillTypeKey:int", "BillType:string" },
 			new[] { "Bill", "BillKey:int", "AccountKey:int", "BillTypeKey:int", "BillDate:DateTime", "DueDate:DateTime" },
-			new[] { "LineItem", "LineItemKey:long", "BillKey:int", "Amount:decimal", "Paid:decimal", "PendingStatus:string", "PendingAction:string" },
+			new[] { "LineItem", "LineItemKey:long", "BillKey:int", "Amount:decimal", "Paid:decimal", "PendingAction:string" },
 			new[] { "AgingBlocksSetup", "AgingBlocksKey:int", "AgingBlock1:int", "AgingBlock2:int", "AgingBlock3:int", "AgingBlock4:int" },
 			new[] { "ArrangementTemplate", "ArrangementTemplateKey:int", "ID:string", "IsDefault:bool", "ArrangementType:string", "Frequency:string", "NumberOfPayments:int", "ArrangedPaymentAmount:decimal", "DownPaymentAmount:decimal", "DownPaymentDueDays:int", "isPaymentsOnly:bool", "isIncludeCurrent:bool", "isPayOldestFirst:bool" },
 			new[] { "Identity", "IdentityKey:int", "FirstName:string", "LastName:string" },
@@ -133,8 +144,7 @@ namespace Welririx.Billing
 
 		public IBillType BillType(int p_iBillTypeKey)
 		{
-			DataRow drBillType = Row("BillType", p_iBillTypeKey);
-			return new BillTypeInfo { BillTypeKey = p_iBillTypeKey, BillType = drBillType == null ? "" : (string)drBillType["BillType"] };
+			return new BillTypeInfo { BillTypeKey = p_iBillTypeKey };
 		}
 
 		/// <summary>
@@ -148,8 +158,7 @@ namespace Welririx.Billing
 
 		public IEmployee Employee(string p_sEmployeeID)
 		{
-			DataRow drEmployee = Row("Employee", p_sEmployeeID ?? "");
-			return new Employee { EmployeeID = p_sEmployeeID ?? "", Name = drEmployee == null ? "" : drEmployee["FirstName"] + " " + drEmployee["LastName"] };
+			return new Employee { EmployeeID = p_sEmployeeID ?? "" };
 		}
 
 		/// <summary>

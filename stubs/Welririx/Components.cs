@@ -15,10 +15,21 @@ using Welririx.CRM;
 namespace Welririx.Billing
 {
 	#region Small parts
+	/// <summary>
+	/// A bill type by key; its name comes from the store.
+	/// </summary>
 	public class BillTypeInfo : IBillType
 	{
 		public int BillTypeKey { get; set; }
-		public string BillType { get; set; }
+
+		public string BillType
+		{
+			get
+			{
+				DataRow drBillType = Welririx.UI.Web.Host.Current.Business.Row("BillType", BillTypeKey);
+				return drBillType == null ? "" : (string)drBillType["BillType"];
+			}
+		}
 	}
 
 	public class Guarantor : IGuarantor
@@ -164,7 +175,8 @@ namespace Welririx.Billing
 		}
 
 		/// <summary>
-		/// The unpaid line items of the account's bills of a bill type, by pending status.
+		/// The line items of the account's bills of a bill type whose pending state is not resolved
+		/// (LineItemPendingStatus.None): those with a pending action.
 		/// </summary>
 		public Result GetAllLineItemPendingStatesForBillType(int p_iBillTypeKey, ref Dictionary<LineItemPendingStatus, ArrayList> p_dicLineItems)
 		{
@@ -172,9 +184,9 @@ namespace Welririx.Billing
 			foreach (DataRow drLine in Store.Rows("Bill", b => (int)b["AccountKey"] == AccountKey && (int)b["BillTypeKey"] == p_iBillTypeKey)
 				.SelectMany(b => Store.Rows("LineItem", l => (int)l["BillKey"] == (int)b["BillKey"])))
 			{
-				LineItemPendingStatus eStatus = (string)drLine["PendingStatus"] == "Pending" ? LineItemPendingStatus.Pending : LineItemPendingStatus.None;
-				if (!p_dicLineItems.ContainsKey(eStatus)) p_dicLineItems[eStatus] = new ArrayList();
-				p_dicLineItems[eStatus].Add(drLine["LineItemKey"]);
+				if ((string)drLine["PendingAction"] == "") continue;
+				if (!p_dicLineItems.ContainsKey(LineItemPendingStatus.None)) p_dicLineItems[LineItemPendingStatus.None] = new ArrayList();
+				p_dicLineItems[LineItemPendingStatus.None].Add(drLine["LineItemKey"]);
 			}
 			return Result.Success;
 		}
@@ -353,7 +365,7 @@ namespace Welririx.Billing
 	{
 		public ArrangementBillType()
 		{
-			BillType = new BillTypeInfo { BillTypeKey = 1, BillType = "" };
+			BillType = new BillTypeInfo { BillTypeKey = 1 };
 		}
 
 		public IBillType BillType { get; set; }
@@ -408,7 +420,7 @@ namespace Welririx.Billing
 			foreach (IArrangementBillType objBillType in p_objOther)
 			{
 				ArrangementBillType objCopy = New<ArrangementBillType>("Welririx.Billing.ArrangementBillType");
-				objCopy.BillType = new BillTypeInfo { BillTypeKey = objBillType.BillType.BillTypeKey, BillType = objBillType.BillType.BillType };
+				objCopy.BillType = new BillTypeInfo { BillTypeKey = objBillType.BillType.BillTypeKey };
 				m_Items.Add(objCopy);
 			}
 			return Result.Success;
@@ -600,6 +612,13 @@ namespace Welririx.Billing
 			dtStored.AcceptChanges();
 			return ((PaymentArrangement)PaymentArrangement).SaveRow();
 		}
+	}
+
+	/// <summary>
+	/// An account's transactions; the create screen asks for it and uses nothing of it.
+	/// </summary>
+	public class AccountTransactionCollection : ComponentCollection
+	{
 	}
 
 	public class ArrangementTransactionCollection : ComponentCollection, IArrangementTransactionCollection

@@ -39,6 +39,7 @@ namespace Welririx.UI.Web
 		#region Members
 		public const string EmployeeSearchMoniker = "Welririx.Billing.EmployeeSearchApplet";
 		private readonly List<Window> m_Windows = new List<Window>();
+		private readonly Queue<Window> m_PendingLoads = new Queue<Window>();
 		private readonly Dictionary<string, string> m_Messages = new Dictionary<string, string>();
 		private readonly string m_ViewFolder;
 		#endregion
@@ -168,8 +169,24 @@ namespace Welririx.UI.Web
 			if (!result.IsSuccess) return result;
 			p_objApplet.m_Window = objWindow;
 			m_Windows.Add(objWindow);
-			result += p_objApplet.InitialLoad();
-			objWindow.FillBound();
+			m_PendingLoads.Enqueue(objWindow);
+			return result;
+		}
+
+		/// <summary>
+		/// Loads the windows opened during the last request, as a page loads once the request that
+		/// opened it is done: InitialLoad, then the bound controls.
+		/// </summary>
+		private Result LoadPending()
+		{
+			Result result = Result.Success;
+			while (m_PendingLoads.Count > 0)
+			{
+				Window objWindow = m_PendingLoads.Dequeue();
+				if (!m_Windows.Contains(objWindow)) continue;
+				result += Call(objWindow.Applet.InitialLoad);
+				objWindow.FillBound();
+			}
 			return result;
 		}
 
@@ -217,7 +234,8 @@ namespace Welririx.UI.Web
 		public Result Click(string p_sName)
 		{
 			Window objWindow = Top;
-			Control objControl = objWindow == null ? null : (objWindow.Resolve(p_sName, false) ?? objWindow.Resolve(p_sName, true));
+			Control objControl = objWindow == null ? null : (objWindow.Resolve(p_sName, false) ?? objWindow.Resolve(p_sName, true)
+				?? objWindow.Controls.OfType<Grid>().SelectMany(g => g.Columns).FirstOrDefault(c => c.ID == p_sName));
 			if (EventOf(objControl, "HostAction") == "Close")
 			{
 				return Close();
@@ -419,10 +437,13 @@ namespace Welririx.UI.Web
 			}
 		}
 
+		/// <summary>
+		/// Ends a request: loads the windows it opened and keeps its result.
+		/// </summary>
 		private Result Remember(Result p_objResult)
 		{
-			LastResult = p_objResult;
-			return p_objResult;
+			LastResult = p_objResult + LoadPending();
+			return LastResult;
 		}
 		#endregion
 

@@ -33,7 +33,7 @@ namespace Welririx.Billing
 		public PaymentArrangement()
 		{
 			PaymentArrangementKey = 1;
-			ArrangedBy = new Employee { EmployeeID = "", Name = "" };
+			ArrangedBy = new Employee { EmployeeID = "" };
 		}
 
 		public static bool IsClosedStatus(string p_sStatus)
@@ -234,7 +234,7 @@ namespace Welririx.Billing
 			PaymentArrangementKey = objOther.PaymentArrangementKey;
 			Account.AccountKey = objOther.Account.AccountKey;
 			if (Account.AccountKey > 1) Account.LoadByKey();
-			ArrangedBy = new Employee { EmployeeID = objOther.ArrangedBy.EmployeeID, Name = objOther.ArrangedBy.Name };
+			ArrangedBy = new Employee { EmployeeID = objOther.ArrangedBy.EmployeeID };
 			ArrangedDateTime = objOther.ArrangedDateTime;
 			AddedDateTime = objOther.AddedDateTime;
 			ArrangementStatus = objOther.ArrangementStatus;
