@@ -11,7 +11,8 @@ using Welririx.UI.Web;
 namespace Welririx.Billing.BillingCommon
 {
 	/// <summary>
-	/// An account's unpaid amounts of one bill type, as of a date.
+	/// An account's unpaid amounts of one bill type, as of a date; line items whose pending state
+	/// is not resolved are left out.
 	/// </summary>
 	public class AccountBalance
 	{
@@ -42,7 +43,7 @@ namespace Welririx.Billing.BillingCommon
 		{
 			BusinessStore objStore = Host.Current.Business;
 			return objStore.Rows("Bill", b => (int)b["AccountKey"] == p_iAccountKey && (int)b["BillTypeKey"] == p_iBillTypeKey && (((DateTime)b["DueDate"]).Date < m_AsOf) == p_bPastDue)
-				.SelectMany(b => objStore.Rows("LineItem", l => (int)l["BillKey"] == (int)b["BillKey"]))
+				.SelectMany(b => objStore.Rows("LineItem", l => (int)l["BillKey"] == (int)b["BillKey"] && (string)l["PendingAction"] == ""))
 				.Sum(l => (decimal)l["Amount"] - (decimal)l["Paid"]);
 		}
 	}

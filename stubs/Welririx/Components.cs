@@ -138,13 +138,14 @@ namespace Welririx.Billing
 
 		#region Aging
 		/// <summary>
-		/// Unpaid amounts whose bills are past due by more than p_iFrom and at most p_iTo days.
+		/// Unpaid amounts whose bills are past due by more than p_iFrom and at most p_iTo days,
+		/// leaving out line items whose pending state is not resolved.
 		/// </summary>
 		private decimal Aged(int p_iFrom, int p_iTo)
 		{
 			return Store.Rows("Bill", b => (int)b["AccountKey"] == AccountKey)
 				.Where(b => { int iDays = (DateTime.Today - ((DateTime)b["DueDate"]).Date).Days; return iDays > p_iFrom && iDays <= p_iTo; })
-				.SelectMany(b => Store.Rows("LineItem", l => (int)l["BillKey"] == (int)b["BillKey"]))
+				.SelectMany(b => Store.Rows("LineItem", l => (int)l["BillKey"] == (int)b["BillKey"] && (string)l["PendingAction"] == ""))
 				.Sum(l => (decimal)l["Amount"] - (decimal)l["Paid"]);
 		}
 
