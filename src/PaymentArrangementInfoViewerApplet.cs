@@ -1284,11 +1284,10 @@ namespace Welririx.Billing
 			//2
 			Int32 iDaysBehind = NullDefault.IntDefault;
 			res = res + p_objPaymentArrangement.GetDaysBehind(ref iDaysBehind);
-			// sDetail is not set when the arrangement is current, so whatever text came before is
-			// added again.
 			if(iDaysBehind == 0)
 			{
 				res = res + GetMessage(m_CURRENTARRANGEMENT , out sMsg);
+				sDetail = sMsg;
 			}
 			else
 			{
@@ -1459,11 +1458,11 @@ namespace Welririx.Billing
 							{
 								String sLastPayment = NullDefault.StringDefault;
 								res = res + GetMessage(m_LASTPAYMENT , out sLastPayment);
-								sLastPayment = String.Format(sLastPayment , dEachPayment.ToString("C"));
+								sLastPayment = String.Format(sLastPayment , dLastPayment.ToString("C"));
 								if(res.IsSuccess == true)
 								{
 									sDetail = String.Format(sMsg , iPaymentsCount - 1 , p_objPaymentArrangement.Frequency
-													 , dLastPayment.ToString("C") + " " + sLastPayment);
+													 , dEachPayment.ToString("C") + " " + sLastPayment);
 								}
 							}
 							else
@@ -1647,15 +1646,14 @@ namespace Welririx.Billing
 										select c;
 				foreach(DataRow dr in rc)
 				{
-					// Amounts from deleted rows still count toward the running balance here,
-					// although those rows are not shown.
-					if(dr["gcAmount"] != null && dr["gcAmount"] is Decimal)
-					{
-						dTotalSum = dTotalSum + Converter.ConvertToDecimal(dr["gcAmount"]);
-					}
-					// Only rows whose state is not DELETE are copied to the grid table.
+					// Only rows whose state is not DELETE are copied to the grid table and counted
+					// in the running balance.
 					if(Converter.CastToString(dr["gcRowState"]) != Mode.DELETE.ToString())
 					{
+						if(dr["gcAmount"] != null && dr["gcAmount"] is Decimal)
+						{
+							dTotalSum = dTotalSum + Converter.ConvertToDecimal(dr["gcAmount"]);
+						}
 						gridTable.Rows.Add(new Object[] {Converter.CastToInt(dr["gcArrangementTransactionKey"])
 							, dr["gcTransactionType"]
 							, dr["gcTransactionDate"]

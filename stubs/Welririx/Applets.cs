@@ -355,21 +355,41 @@ namespace Welririx.UI.Web
 	public abstract class InfoViewerApplet : VisualApplet
 	{
 		private int m_Key;
+		private string m_ComponentID;
 
 		protected Result InitInfoViewer(int p_iKey, string p_sComponentID)
 		{
 			m_Key = p_iKey;
+			m_ComponentID = p_sComponentID;
 			return Result.Success;
 		}
 
 		public virtual Result InfoNextButtonClicked(object p_objKey, bool p_bWindowClosed)
 		{
+			m_Key = Converter.CastToInt(p_objKey);
 			return Result.Success;
 		}
 
 		public virtual Result InfoPreviousButtonClicked(object p_objKey, bool p_bWindowClosed)
 		{
+			m_Key = Converter.CastToInt(p_objKey);
 			return Result.Success;
+		}
+
+		/// <summary>
+		/// The viewer's Next and Previous buttons: step through the keys of the records beside the
+		/// viewed one (an arrangement's: the account's arrangements).
+		/// </summary>
+		public Result OnInfoNext()
+		{
+			int iKey = Host.Current.Business.Neighbour(CompList.GetByID(m_ComponentID), m_Key, 1);
+			return iKey > 1 ? InfoNextButtonClicked(iKey, false) : Result.Success;
+		}
+
+		public Result OnInfoPrevious()
+		{
+			int iKey = Host.Current.Business.Neighbour(CompList.GetByID(m_ComponentID), m_Key, -1);
+			return iKey > 1 ? InfoPreviousButtonClicked(iKey, false) : Result.Success;
 		}
 
 		protected Result OpenWindow(string p_sUrl, int p_iWidth, int p_iHeight)

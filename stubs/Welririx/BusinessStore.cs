@@ -66,7 +66,7 @@ namespace Welririx.Billing
 		private static readonly string[][] m_Schema = new string[][]
 		{
 			new[] { "Employee", "EmployeeID:string", "FirstName:string", "MiddleName:string", "LastName:string", "Rights:string" },
-			new[] { "Account", "AccountKey:int", "Number:string", "ServiceAddress:string", "MeterReadingCycle:string", "MeterReadingRoute:string" },
+			new[] { "Account", "AccountKey:int", "Number:string", "ServiceAddress:string", "MeterReadingCycle:string", "MeterReadingRoute:string", "ArrangementBalance:decimal" },
 			new[] { "BillType", "BillTypeKey:int", "BillType:string" },
 			new[] { "Bill", "BillKey:int", "AccountKey:int", "BillTypeKey:int", "BillDate:DateTime", "DueDate:DateTime" },
 			new[] { "LineItem", "LineItemKey:long", "BillKey:int", "Amount:decimal", "Paid:decimal", "PendingAction:string" },
@@ -140,6 +140,19 @@ namespace Welririx.Billing
 		public DataRow Row(string p_sTable, object p_objKey)
 		{
 			return Table(p_sTable).Rows.Find(p_objKey);
+		}
+
+		/// <summary>
+		/// The key of the arrangement before or after one among its account's arrangements; 1 when none.
+		/// </summary>
+		public int Neighbour(object p_objComponent, int p_iKey, int p_iStep)
+		{
+			IPaymentArrangement objArrangement = p_objComponent as IPaymentArrangement;
+			if (objArrangement == null) return 1;
+			List<int> lstKeys = Rows("PaymentArrangement", r => (int)r["AccountKey"] == objArrangement.Account.AccountKey && (int)r["ParentArrangementKey"] <= 1)
+				.Select(r => (int)r[0]).OrderBy(k => k).ToList();
+			int iIndex = lstKeys.IndexOf(p_iKey) + p_iStep;
+			return iIndex >= 0 && iIndex < lstKeys.Count && lstKeys.Contains(p_iKey) ? lstKeys[iIndex] : 1;
 		}
 
 		public IBillType BillType(int p_iBillTypeKey)

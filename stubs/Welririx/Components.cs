@@ -134,6 +134,7 @@ namespace Welririx.Billing
 			ServiceAddressAsString = (string)p_objRow["ServiceAddress"];
 			MeterReadingCycle = (string)p_objRow["MeterReadingCycle"];
 			MeterReadingRoute = (string)p_objRow["MeterReadingRoute"];
+			ArrangementBalance = (decimal)p_objRow["ArrangementBalance"];
 		}
 
 		#region Aging
@@ -163,17 +164,9 @@ namespace Welririx.Billing
 		#endregion
 
 		/// <summary>
-		/// What the account's open arrangements still hold: their scheduled amounts less payments.
+		/// The balance the account holds in arrangements apart from its bills, as its row records it.
 		/// </summary>
-		public decimal ArrangementBalance
-		{
-			get
-			{
-				return Store.Rows("PaymentArrangement", r => (int)r["AccountKey"] == AccountKey && !PaymentArrangement.IsClosedStatus((string)r["ArrangementStatus"]))
-					.SelectMany(r => Store.Rows("ArrangementTransaction", t => (int)t["PaymentArrangementKey"] == (int)r["PaymentArrangementKey"]))
-					.Sum(t => (decimal)t["TransactionAmount"]);
-			}
-		}
+		public decimal ArrangementBalance { get; private set; }
 
 		/// <summary>
 		/// The line items of the account's bills of a bill type whose pending state is not resolved

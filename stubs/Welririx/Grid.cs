@@ -172,6 +172,7 @@ namespace Welririx.UI.Web.Controls
 		public Result AddData(object p_objData)
 		{
 			DataTable dtData = p_objData as DataTable;
+			Foregrounds.Clear();
 			if (dtData != null)
 			{
 				m_Table = dtData.Copy();

@@ -307,8 +307,8 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Starts editing a row (or a new one when the key is null) and raises a column's popup method,
-		/// which may fill the row being edited.
+		/// Starts editing a row (or a new one when the key is null) and raises a column's popup method
+		/// from the grid, which may fill the row being edited.
 		/// </summary>
 		public Result CellPopup(string p_sGrid, string p_sKey, string p_sColumn)
 		{
@@ -317,7 +317,7 @@ namespace Welririx.UI.Web
 			string sMethod = EventOf(objColumn, "OnPopup");
 			if (sMethod == null) return Remember(new Result(this, 1, ResultSeverity.Failure, "No popup on " + p_sColumn));
 			objGrid.State.EditorRow = p_sKey == null ? objGrid.State.NewRow() : RowByKey(objGrid.State, p_sKey);
-			return Remember(RaiseFrom(Top, objColumn, sMethod));
+			return Remember(RaiseFrom(Top, objGrid, sMethod));
 		}
 
 		private static GridState.GridRow RowByKey(GridState p_objState, string p_sKey)

@@ -367,9 +367,10 @@ namespace Welririx.Billing
 			Result result = objCopy.SaveRow();
 			foreach (DataRow drTransaction in Store.Rows("ArrangementTransaction", t => (int)t["PaymentArrangementKey"] == iOriginal).ToList())
 			{
-				DataRow drCopy = Store.Table("ArrangementTransaction").Rows.Add(drTransaction.ItemArray);
-				drCopy[0] = Store.NextKey("ArrangementTransaction");
-				drCopy["PaymentArrangementKey"] = objCopy.PaymentArrangementKey;
+				object[] arrCopy = drTransaction.ItemArray;
+				arrCopy[0] = Store.NextKey("ArrangementTransaction");
+				arrCopy[1] = objCopy.PaymentArrangementKey;
+				Store.Table("ArrangementTransaction").Rows.Add(arrCopy);
 			}
 			ArrangementStatusHistory objHistory = New<ArrangementStatusHistory>("Welririx.Billing.ArrangementStatusHistory");
 			objHistory.Status = ArrangementStatus;
@@ -503,12 +504,12 @@ namespace Welririx.Billing
 			}
 			if (DownPaymentAmount > 0)
 			{
-				dtTransactions.Rows.Add(Store.NextKey("ArrangementTransaction"), PaymentArrangementKey, ArrangementTransactionType.DownPayment.ToString(), DownPaymentDueDateTime.Date, DownPaymentAmount, 1, 1, DateTime.Now);
+				dtTransactions.Rows.Add(Store.NextKey("ArrangementTransaction"), PaymentArrangementKey, ArrangementTransactionType.DownPayment.ToString(), DownPaymentDueDateTime.Date, DownPaymentAmount, 1, 1, DateTime.MinValue);
 			}
 			DateTime dtDate = StartDateTime.Date;
 			foreach (decimal dAmount in lstAmounts)
 			{
-				dtTransactions.Rows.Add(Store.NextKey("ArrangementTransaction"), PaymentArrangementKey, ArrangementTransactionType.Installment.ToString(), dtDate, dAmount, 1, 1, DateTime.Now);
+				dtTransactions.Rows.Add(Store.NextKey("ArrangementTransaction"), PaymentArrangementKey, ArrangementTransactionType.Installment.ToString(), dtDate, dAmount, 1, 1, DateTime.MinValue);
 				dtDate = NextDate(dtDate);
 			}
 			return Result.Success;
