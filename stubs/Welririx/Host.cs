@@ -249,16 +249,22 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Sets a control's value as the user types it, and raises its change method if it has one.
+		/// Sets a control's value as the user types it, and raises its change method if it has one;
+		/// a disabled or hidden control takes nothing, and a drop-down only one of its options.
 		/// </summary>
 		public Result SetValue(string p_sName, string p_sText)
 		{
 			Window objWindow = Top;
 			Control objControl = objWindow == null ? null : (objWindow.Resolve(p_sName, false) ?? objWindow.Resolve(p_sName, true));
 			BoundControl objBound = objControl as BoundControl;
-			if (objBound == null)
+			if (objBound == null || !objBound.Enabled || !objBound.Visible)
 			{
-				return Remember(new Result(this, 1, ResultSeverity.Failure, "No value control " + p_sName));
+				return Remember(new Result(this, 1, ResultSeverity.Failure, "No enabled value control " + p_sName));
+			}
+			DropDownBox objDropDown = objBound as DropDownBox;
+			if (objDropDown != null && !objDropDown.Items.Any(i => i.Value == p_sText))
+			{
+				return Remember(new Result(this, 1, ResultSeverity.Failure, p_sName + " has no option " + p_sText));
 			}
 			objBound.SetText(p_sText);
 			if (objBound is Welririx.UI.Web.Controls.RadioButton && objBound.Value.Equals(true)) objWindow.UncheckGroup((Welririx.UI.Web.Controls.RadioButton)objBound);
