@@ -215,6 +215,19 @@ namespace Welririx.Billing.Tests
 		}
 		#endregion
 
+		[Fact]
+		public void ArrangedByComesFromTheEmployeeSearch()
+		{
+			Host objHost = Start();
+			objHost.Open(Create, 2);
+			objHost.Click("ebArrangedBy");
+			objHost.Select("gdEmployee", true, "MJONES");
+			objHost.Click("btnEmployeeSelect");
+
+			Assert.Equal("MJONES", Value(objHost, "ebArrangedBy"));
+			Assert.Equal("Mary  Jones", Value(objHost, "ebEmployeeName"));
+		}
+
 		#region Saving
 		[Fact]
 		public void SaveStoresTheArrangementAndTheLookupListsIt()
