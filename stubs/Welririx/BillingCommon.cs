@@ -41,10 +41,8 @@ namespace Welririx.Billing.BillingCommon
 
 		private decimal Unpaid(int p_iAccountKey, int p_iBillTypeKey, bool p_bPastDue)
 		{
-			BusinessStore objStore = Host.Current.Business;
-			return objStore.Rows("Bill", b => (int)b["AccountKey"] == p_iAccountKey && (int)b["BillTypeKey"] == p_iBillTypeKey && (((DateTime)b["DueDate"]).Date < m_AsOf) == p_bPastDue)
-				.SelectMany(b => objStore.Rows("LineItem", l => (int)l["BillKey"] == (int)b["BillKey"] && (string)l["PendingAction"] == ""))
-				.Sum(l => (decimal)l["Amount"] - (decimal)l["Paid"]);
+			return Host.Current.Business.UnpaidResolved(b => (int)b["AccountKey"] == p_iAccountKey && (int)b["BillTypeKey"] == p_iBillTypeKey
+				&& (((DateTime)b["DueDate"]).Date < m_AsOf) == p_bPastDue);
 		}
 	}
 

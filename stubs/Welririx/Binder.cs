@@ -35,18 +35,27 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Reads a bound value: the first segment names a component in the applet's component list.
+		/// The object that holds a bound property: the first segment names a component in the applet's
+		/// component list, the segments between lead to the owner; null when there is none.
+		/// </summary>
+		private static object BoundOwner(VisualApplet p_objApplet, string p_sBind)
+		{
+			int iDot = p_sBind == null ? -1 : p_sBind.IndexOf('.');
+			object objComponent = iDot < 0 ? null : p_objApplet.CompList.GetByID(p_sBind.Substring(0, iDot));
+			string sParent = iDot < 0 ? "" : ParentPath(p_sBind.Substring(iDot + 1));
+			return sParent == "" ? objComponent : GetPath(objComponent, sParent, false);
+		}
+
+		/// <summary>
+		/// Reads a bound value.
 		/// </summary>
 		public static bool TryGetBound(VisualApplet p_objApplet, string p_sBind, out object p_objValue)
 		{
 			p_objValue = null;
-			int iDot = p_sBind.IndexOf('.');
-			object objComponent = iDot < 0 ? null : p_objApplet.CompList.GetByID(p_sBind.Substring(0, iDot));
-			if (objComponent == null) return false;
-			string sParent = ParentPath(p_sBind.Substring(iDot + 1));
-			object objOwner = sParent == "" ? objComponent : GetPath(objComponent, sParent, false);
-			if (objOwner == null || PropertyOf(objOwner, LastSegment(p_sBind)) == null) return false;
-			p_objValue = PropertyOf(objOwner, LastSegment(p_sBind)).GetValue(objOwner, null);
+			object objOwner = BoundOwner(p_objApplet, p_sBind);
+			PropertyInfo objProperty = objOwner == null ? null : PropertyOf(objOwner, LastSegment(p_sBind));
+			if (objProperty == null) return false;
+			p_objValue = objProperty.GetValue(objOwner, null);
 			return true;
 		}
 
@@ -55,10 +64,7 @@ namespace Welririx.UI.Web
 		/// </summary>
 		public static Result SetBound(VisualApplet p_objApplet, string p_sBind, object p_objValue)
 		{
-			int iDot = p_sBind == null ? -1 : p_sBind.IndexOf('.');
-			object objComponent = iDot < 0 ? null : p_objApplet.CompList.GetByID(p_sBind.Substring(0, iDot));
-			string sParent = iDot < 0 ? "" : ParentPath(p_sBind.Substring(iDot + 1));
-			object objOwner = sParent == "" ? objComponent : GetPath(objComponent, sParent, false);
+			object objOwner = BoundOwner(p_objApplet, p_sBind);
 			PropertyInfo objProperty = objOwner == null ? null : PropertyOf(objOwner, LastSegment(p_sBind));
 			if (objProperty == null || !objProperty.CanWrite)
 			{

@@ -130,11 +130,22 @@ namespace Welririx.Billing
 		}
 
 		/// <summary>
-		/// The rows of a table that meet a filter, in an order ("" for key order).
+		/// The rows of a table that meet a filter (all rows for a null filter).
 		/// </summary>
 		public IEnumerable<DataRow> Rows(string p_sTable, Func<DataRow, bool> p_objFilter)
 		{
 			return Table(p_sTable).Rows.Cast<DataRow>().Where(p_objFilter ?? (r => true));
+		}
+
+		/// <summary>
+		/// The unpaid amounts of the line items of the bills that meet a filter, leaving out line items
+		/// whose pending state is not resolved.
+		/// </summary>
+		public decimal UnpaidResolved(Func<DataRow, bool> p_objBillFilter)
+		{
+			return Rows("Bill", p_objBillFilter)
+				.SelectMany(b => Rows("LineItem", l => (int)l["BillKey"] == (int)b["BillKey"] && (string)l["PendingAction"] == ""))
+				.Sum(l => (decimal)l["Amount"] - (decimal)l["Paid"]);
 		}
 
 		public DataRow Row(string p_sTable, object p_objKey)

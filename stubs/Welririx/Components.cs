@@ -144,10 +144,11 @@ namespace Welririx.Billing
 		/// </summary>
 		private decimal Aged(int p_iFrom, int p_iTo)
 		{
-			return Store.Rows("Bill", b => (int)b["AccountKey"] == AccountKey)
-				.Where(b => { int iDays = (DateTime.Today - ((DateTime)b["DueDate"]).Date).Days; return iDays > p_iFrom && iDays <= p_iTo; })
-				.SelectMany(b => Store.Rows("LineItem", l => (int)l["BillKey"] == (int)b["BillKey"] && (string)l["PendingAction"] == ""))
-				.Sum(l => (decimal)l["Amount"] - (decimal)l["Paid"]);
+			return Store.UnpaidResolved(b =>
+			{
+				int iDays = (DateTime.Today - ((DateTime)b["DueDate"]).Date).Days;
+				return (int)b["AccountKey"] == AccountKey && iDays > p_iFrom && iDays <= p_iTo;
+			});
 		}
 
 		private int Block(int p_iBlock)

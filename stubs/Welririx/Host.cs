@@ -229,13 +229,21 @@ namespace Welririx.UI.Web
 
 		#region Events
 		/// <summary>
+		/// A control of the top window by decorated name or plain ID, else by a part of its decorated name.
+		/// </summary>
+		private Control FindInTop(string p_sName)
+		{
+			return Top == null ? null : (Top.Resolve(p_sName, false) ?? Top.Resolve(p_sName, true));
+		}
+
+		/// <summary>
 		/// Raises the event of a control in the top window: its click, change or popup method.
 		/// </summary>
 		public Result Click(string p_sName)
 		{
 			Window objWindow = Top;
-			Control objControl = objWindow == null ? null : (objWindow.Resolve(p_sName, false) ?? objWindow.Resolve(p_sName, true)
-				?? objWindow.Controls.OfType<Grid>().SelectMany(g => g.Columns).FirstOrDefault(c => c.ID == p_sName));
+			Control objControl = FindInTop(p_sName)
+				?? (objWindow == null ? null : objWindow.Controls.OfType<Grid>().SelectMany(g => g.Columns).FirstOrDefault(c => c.ID == p_sName));
 			if (EventOf(objControl, "HostAction") == "Close")
 			{
 				return Close();
@@ -255,8 +263,7 @@ namespace Welririx.UI.Web
 		public Result SetValue(string p_sName, string p_sText)
 		{
 			Window objWindow = Top;
-			Control objControl = objWindow == null ? null : (objWindow.Resolve(p_sName, false) ?? objWindow.Resolve(p_sName, true));
-			BoundControl objBound = objControl as BoundControl;
+			BoundControl objBound = FindInTop(p_sName) as BoundControl;
 			if (objBound == null || !objBound.Enabled || !objBound.Visible)
 			{
 				return Remember(new Result(this, 1, ResultSeverity.Failure, "No enabled value control " + p_sName));
@@ -277,7 +284,7 @@ namespace Welririx.UI.Web
 		/// </summary>
 		public Result Select(string p_sGrid, bool p_bSelected, params string[] p_arrKeys)
 		{
-			Grid objGrid = Top == null ? null : (Top.Resolve(p_sGrid, false) ?? Top.Resolve(p_sGrid, true)) as Grid;
+			Grid objGrid = FindInTop(p_sGrid) as Grid;
 			if (objGrid == null) return Remember(new Result(this, 1, ResultSeverity.Failure, "No grid " + p_sGrid));
 			Result result = Result.Success;
 			foreach (string sKey in p_arrKeys)
@@ -293,7 +300,7 @@ namespace Welririx.UI.Web
 		/// </summary>
 		public Result ChangeRow(string p_sGrid, string p_sChange, string p_sKey, IDictionary<string, string> p_dicValues)
 		{
-			Grid objGrid = Top == null ? null : (Top.Resolve(p_sGrid, false) ?? Top.Resolve(p_sGrid, true)) as Grid;
+			Grid objGrid = FindInTop(p_sGrid) as Grid;
 			if (objGrid == null) return Remember(new Result(this, 1, ResultSeverity.Failure, "No grid " + p_sGrid));
 			GridState objState = objGrid.State;
 			GridState.GridRow objRow = objState.EditorRow ?? (p_sKey == null ? objState.NewRow() : RowByKey(objState, p_sKey));
@@ -318,7 +325,7 @@ namespace Welririx.UI.Web
 		/// </summary>
 		public Result CellPopup(string p_sGrid, string p_sKey, string p_sColumn)
 		{
-			Grid objGrid = Top == null ? null : (Top.Resolve(p_sGrid, false) ?? Top.Resolve(p_sGrid, true)) as Grid;
+			Grid objGrid = FindInTop(p_sGrid) as Grid;
 			GridColumn objColumn = objGrid == null ? null : objGrid.Columns[p_sColumn];
 			string sMethod = EventOf(objColumn, "OnPopup");
 			if (sMethod == null) return Remember(new Result(this, 1, ResultSeverity.Failure, "No popup on " + p_sColumn));
