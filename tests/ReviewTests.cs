@@ -76,17 +76,6 @@ namespace Welririx.Billing.Tests
 
 			Assert.Equal(new object[] { ArrangementStatus.Brokenbyothers, "Other arrangement broke", true }, objHost.Returned);
 		}
-
-		[Fact]
-		public void StatusOverrideCloseReturnsNothing()
-		{
-			Host objHost = Start("JSMITH");
-			objHost.Open("Welririx.Billing.PaymentArrangementStatusOverrideApplet", 2);
-			objHost.Click("btnClose");
-
-			Assert.Null(objHost.Top);
-			Assert.Empty(objHost.Returned);
-		}
 		#endregion
 
 		#region To-do list

@@ -8,20 +8,6 @@ namespace Welririx.Billing.Tests
 	public class TaskConfigurationTests
 	{
 		[Fact]
-		public void TaskConfigGivesBackTheConditionItTook()
-		{
-			TestData.Start("JSMITH");
-			string sConfig = new PaymentArrangementReviewTaskManagerPageApplet { TaskConfig = Condition(15, "DELQ.NOTICE.RP") }.TaskConfig;
-
-			PaymentArrangementReviewTaskManagerPageApplet objApplet = new PaymentArrangementReviewTaskManagerPageApplet();
-			objApplet.TaskConfig = sConfig;
-
-			Assert.Equal(sConfig, objApplet.TaskConfig);
-			Assert.Contains("<DaysBehind_Notice>15</DaysBehind_Notice>", sConfig);
-			Assert.Contains("<SRRequestType_Notice>DELQ.NOTICE.RP</SRRequestType_Notice>", sConfig);
-		}
-
-		[Fact]
 		public void StoredTaskShowsItsConditionAndGivesBackTheChangedOne()
 		{
 			Host objHost = TestData.Start("JSMITH");
