@@ -18,6 +18,8 @@
 					<wx:GridColumn id="gcAmount" runat="server" Caption="Amount" Format="Currency" />
 					<wx:GridColumn id="gcPayKey" runat="server" Caption="Payment" />
 					<wx:GridColumn id="gcBillKey" runat="server" Caption="Bill" />
+					<wx:GridColumn id="gcRowState" runat="server" HideAlways="true" />
+					<wx:GridColumn id="gcBalance" runat="server" Caption="Balance" Format="Currency" />
 				</wx:Grid>
 			</wx:UserControlContainer>
 			<wx:Label id="lblUpdateTransaction" runat="server" Text="Save schedule" OnClick="OnSaveArrangementReview" />

@@ -782,6 +782,7 @@ namespace Welririx.Billing
 				// changing its state to UPDATE.
 				dr["gcRowState"] = Mode.ADD;
 				p_dtArrangementTransaction.Rows.Add(dr);
+				p_dtArrangementTransaction.AcceptChanges();
 			}
 			return res;
 		}
@@ -1535,14 +1536,13 @@ namespace Welririx.Billing
 		}
 
 		/// <summary>
-		/// Returns the status of the most recently added history entry. With one entry or none, it
-		/// stays Current.
+		/// Returns the status of the most recently added history entry. With none, it stays Current.
 		/// </summary>
 		private Result GetLatestArrangementHistoryStatus(IArrangementStatusHistoryCollection p_objArrangementStatusHistory , out ArrangementStatus p_eArrangementStatus)
 		{
 			Result res = Result.Success;
 			p_eArrangementStatus = ArrangementStatus.Current;
-			if(p_objArrangementStatusHistory.Count > 1)
+			if(p_objArrangementStatusHistory.Count >= 1)
 			{
 				// The shared collection is re-sorted and reloaded here. This changes its order
 				// from the ascending key order set in AssignDefaultObjects.
@@ -1741,8 +1741,8 @@ namespace Welririx.Billing
 
 		/// <summary>
 		/// Hides actions by arrangement state. A historic copy (parent key above 1) hides
-		/// everything. Unarranged hides edit, unarrange and update transaction, and the else branch
-		/// can make edit terms and unarrange visible again.
+		/// everything. Otherwise Unarranged hides edit, unarrange and update transaction, and any
+		/// other status shows unarrange and, as the state allows, edit terms and update transaction.
 		/// </summary>
 		private Result SetPageReadOnly()
 		{
@@ -1760,7 +1760,7 @@ namespace Welririx.Billing
 					res = res + SetControlAttribute(m_UPDATETRANSACTIONLabel , "Visible" , false);
 				}
 				//if arrangement status is Unarranged then do not allow any operation
-				if(iPaymentArrangement.ArrangementStatus == ArrangementStatus.Unarranged)
+				else if(iPaymentArrangement.ArrangementStatus == ArrangementStatus.Unarranged)
 				{
 					res = res + SetControlAttribute(m_EDITTERMSLabel , "Visible" , false);
 					res = res + SetControlAttribute(m_UNARRANGELabel , "Visible" , false);

@@ -818,11 +818,10 @@ namespace Welririx.Billing
             Result result = Result.Success;
             p_eArrangementStatus = ArrangementStatus.Unknown;
 
-            // Only histories with more than one entry are read; with zero or one entry the
-            // previous status stays Unknown. The collection is re-sorted newest first by
+            // Histories with an entry are read; with none the previous status stays Unknown. The collection is re-sorted newest first by
             // AddedDateTime and reloaded, and the loop keeps only the first row, so the previous
             // status is the most recently added history's status.
-            if (p_objArrangementStatusHistory.Count > 1)
+            if (p_objArrangementStatusHistory.Count >= 1)
             {
                 result += p_objArrangementStatusHistory.SetOrderBy(new object[] { "AddedDateTime", OrderByDirection.Descending });
                 if (result.IsSuccess == true)

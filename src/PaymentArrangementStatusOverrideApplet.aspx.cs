@@ -292,9 +292,8 @@ namespace Welririx.Billing
 			p_eArrangementStatus = ArrangementStatus.Intelligentbilling;
 			p_sReason = NullDefault.StringDefault;
 
-			// History is read only when there are at least two records; with zero or one record
-			// the outputs keep their defaults.
-			if (p_objArrangementStatusHistory.Count > 1)
+			// History is read whenever it has a record; with none the outputs keep their defaults.
+			if (p_objArrangementStatusHistory.Count >= 1)
 			{
 				// Sorted newest first so the first item in the loop is the latest status change.
 				l_objResult += p_objArrangementStatusHistory.SetOrderBy("AddedDateTime",

@@ -7,4 +7,6 @@
 	<wx:GridColumn id="gcAmount" runat="server" Caption="Amount" Format="Currency" />
 	<wx:GridColumn id="gcPayKey" runat="server" Caption="Payment" />
 	<wx:GridColumn id="gcBillKey" runat="server" Caption="Bill" />
+	<wx:GridColumn id="gcRowState" runat="server" HideAlways="true" />
+	<wx:GridColumn id="gcBalance" runat="server" Caption="Balance" Format="Currency" />
 </wx:Grid>

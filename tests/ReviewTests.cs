@@ -54,6 +54,23 @@ namespace Welririx.Billing.Tests
 		}
 
 		[Fact]
+		public void SingleHistoryEntryIsTheLatestStatus()
+		{
+			Host objHost = Start("JSMITH");
+			objHost.Business.Table("ArrangementStatusHistory").Rows.Remove(objHost.Business.Row("ArrangementStatusHistory", 21));
+			objHost.OpenToDoList("Welririx.Billing.PaymentArrangementReviewToDoApplet");
+			objHost.Select("grdPaymentArrangementReview", true, "2");
+			objHost.ToDoAction("OnClickStatusOverrides");
+			Assert.Equal("Active", ((DropDownBox)objHost.Top.FindControl("ddStatus")).SelectedValue);
+			Assert.Equal("Created", objHost.Top.GetValue("ebReason", false));
+
+			objHost.SetValue("ddStatus", "Closed");
+			objHost.Click("btnSave");
+			DataRow drLatest = objHost.Business.Rows("ArrangementStatusHistory", r => (int)r["PaymentArrangementKey"] == 2).OrderBy(r => (int)r[0]).Last();
+			Assert.Equal(new object[] { "Closed", "Active" }, new[] { drLatest["Status"], drLatest["PreviousStatus"] });
+		}
+
+		[Fact]
 		public void CloseCheckBoxIsOfferedOnlyForBrokenByOthers()
 		{
 			Host objHost = Start("JSMITH");

@@ -162,7 +162,7 @@ namespace Welririx.Billing.Tests
 			objHost.Answer("OK");
 			objHost.Open(Viewer, (int)drCopy[0]);
 			Assert.Equal(String.Format(objHost.GetMessage("HistoricRecord"), DateTime.Today.ToShortDateString(), "John Smith"), CreateTests.Bullets(objHost)[1]);
-			Assert.False(objHost.Top.FindControl("lblRecord").Visible);
+			Assert.All(new[] { "lblRecord", "lblEditTerms", "lblUnArrange", "lblRearrange", "lblUpdateTransaction" }, c => Assert.False(objHost.Top.FindControl(c).Visible));
 		}
 
 		[Fact]
@@ -226,6 +226,21 @@ namespace Welririx.Billing.Tests
 
 			Assert.Equal(objHost.GetMessage(p_sMessage), objHost.Box.Text);
 			Assert.Equal(new[] { 5, 35, 66 }, Rows(objHost, "gdPaymentTransactions").Select(r => (((DateTime)r["gcTransactionDate"]) - DateTime.Today).Days).ToArray());
+		}
+
+		[Fact]
+		public void RowsAddedOneAfterAnotherTakeNewKeys()
+		{
+			Host objHost = Start("JSMITH");
+			objHost.Open(Viewer, 2);
+			objHost.ChangeRow("gdPaymentTransactions", "edit", "3", new System.Collections.Generic.Dictionary<string, string> { { "gcAmount", "90" } });
+			foreach (int iDays in new[] { 40, 50 })
+			{
+				objHost.ChangeRow("gdPaymentTransactions", "add", null, new System.Collections.Generic.Dictionary<string, string>
+					{ { "gcTransactionType", "Installment" }, { "gcTransactionDate", TestData.Day(iDays) }, { "gcAmount", "5" } });
+			}
+
+			Assert.Equal(new[] { "2", "3", "5", "6", "4" }, Rows(objHost, "gdPaymentTransactions").Select(r => r[0].ToString()).ToArray());
 		}
 
 		[Fact]
