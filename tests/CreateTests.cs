@@ -35,7 +35,7 @@ namespace Welririx.Billing.Tests
 				Bill(5, 3, 2, -45, 100, ""), Bill(6, 3, 2, -45, 50, "UnApproved"), Bill(7, 3, 3, -45, 90, "Pending"),
 				Bill(8, 4, 2, -45, 100, "NoArrangement"), Bill(9, 5, 2, -45, 400, ""), Bill(10, 5, 3, -45, 100, ""),
 				TestData.Row("ArrangementTemplate", "ArrangementTemplateKey=2", "ID=STD-3M", "IsDefault=true", "ArrangementType=Payments", "Frequency=Monthly", "NumberOfPayments=3", "DownPaymentAmount=20", "DownPaymentDueDays=5"),
-				TestData.Row("ArrangementTemplate", "ArrangementTemplateKey=3", "ID=FIX-50", "ArrangementType=FixedAmount", "Frequency=Weekly", "ArrangedPaymentAmount=50"),
+				TestData.Row("ArrangementTemplate", "ArrangementTemplateKey=3", "ID=FIX-50", "ArrangementType=FixedAmount", "Frequency=Weekly", "ArrangedPaymentAmount=50", "isPaymentsOnly=true"),
 				TestData.Row("Identity", "IdentityKey=2", "FirstName=Robert", "LastName=Green"),
 				TestData.Row("PaymentArrangement", "PaymentArrangementKey=2", "AccountKey=5", "ArrangedBy=JSMITH", "ArrangementStatus=Broken", "ArrangementType=Payments", "ArrangedTotalAmount=400", "NumberOfPayments=4", "StartDateTime=" + TestData.Day(-60)),
 				TestData.Row("ArrangementBillType", "ArrangementBillTypeKey=2", "PaymentArrangementKey=2", "BillTypeKey=2"),
@@ -118,8 +118,7 @@ namespace Welririx.Billing.Tests
 			objHost.Open(Create, 2);
 
 			Assert.Equal(60m, Value(objHost, "ebAgingCurrent"));
-			Assert.Equal(200m, Value(objHost, "ebAging2"));
-			Assert.Equal(80m, Value(objHost, "ebAging4"));
+			Assert.Equal(new object[] { 200m, 0m, 80m, 0m }, new[] { "ebAging1", "ebAging2", "ebAging3", "ebAging4" }.Select(c => Value(objHost, c)).ToArray());
 			Assert.Equal("60 Days", ((EditBox)objHost.Top.FindControl("ebAging2")).LabelText);
 			Assert.Equal("120+ Days", ((EditBox)objHost.Top.FindControl("ebAging4")).LabelText);
 			Assert.Equal(340m, Value(objHost, "ebYearly"));
@@ -212,6 +211,25 @@ namespace Welririx.Billing.Tests
 			DataRow drSaved = Saved(objHost);
 			Assert.Equal(new object[] { 340m, 2, ArrangementType.Payments.ToString() }, new[] { drSaved["ArrangedTotalAmount"], drSaved["ArrangementTemplateKey"], drSaved["ArrangementType"] });
 			Assert.Equal(new[] { 20m, 106.67m, 106.67m, 106.66m }, Schedule(objHost, (int)drSaved[0]));
+		}
+
+		[Fact]
+		public void PaymentsOnlyTemplatePaysItsAmountUntilTheBalanceIsCovered()
+		{
+			Host objHost = Start();
+			objHost.Open(Create, 2);
+			objHost.SetValue("ebArrangementTemplate", "FIX-50");
+			objHost.SetValue("ebFirstPaymentDueDate", TestData.Day(30));
+			objHost.Click("lblPreviewTerms");
+			objHost.Close();
+			objHost.Click("btnSave");
+
+			DataRow drSaved = Saved(objHost);
+			Assert.Equal(new object[] { 0m, true }, new[] { drSaved["ArrangedTotalAmount"], drSaved["isPaymentsOnly"] });
+			Assert.Equal(new[] { 50m, 50m, 50m, 50m, 50m, 50m, 40m }, Schedule(objHost, (int)drSaved[0]));
+			objHost.Answer("OK");
+			objHost.Open("Welririx.Billing.PaymentArrangementInfoViewerApplet", (int)drSaved[0]);
+			Assert.Contains("Weekly payments of " + 50m.ToString("C") + " until the balance is paid", Bullets(objHost));
 		}
 		#endregion
 

@@ -22,9 +22,19 @@ namespace Welririx.Billing.Tests
 			};
 		}
 
+		private static string Transaction(int p_iKey, string p_sType, int p_iDays, decimal p_dAmount)
+		{
+			return TestData.Row("ArrangementTransaction", "ArrangementTransactionKey=" + p_iKey, "PaymentArrangementKey=2", "TransactionType=" + p_sType,
+				"TransactionDateTime=" + TestData.Day(p_iDays), "TransactionAmount=" + p_dAmount);
+		}
+
+		/// <summary>
+		/// Arrangement 2 (broken) has one instalment due, one to come and a payment.
+		/// </summary>
 		private static Host Start(string p_sEmployee)
 		{
-			return TestData.Start(p_sEmployee, new[] { TestData.Row("Account", "AccountKey=2", "Number=100-200") }
+			return TestData.Start(p_sEmployee, new[] { TestData.Row("Account", "AccountKey=2", "Number=100-200"),
+				Transaction(2, "Installment", -20, 100), Transaction(3, "Installment", 10, 100), Transaction(4, "Payment", -10, -30) }
 				.Concat(Arrangement(2, "JSMITH", "Broken", false)).Concat(Arrangement(3, "JSMITH", "Active", true))
 				.Concat(Arrangement(4, "JSMITH", "Active", false)).Concat(Arrangement(5, "MJONES", "Broken", false)).ToArray());
 		}
@@ -103,6 +113,7 @@ namespace Welririx.Billing.Tests
 			objHost.OpenToDoList("Welririx.Billing.PaymentArrangementReviewToDoApplet");
 
 			Assert.Equal(new[] { "2", "3" }, ListedKeys(objHost));
+			Assert.Equal(70m, objHost.Top.FindFirst<Grid>().State.Data.Table.Rows[0]["BalanceThroughToday"]);
 			Assert.Equal(new[] { "OnClickUnArrange", "OnClickFlagSendNotice", "OnClickUnFlagSendNotice", "OnClickCreateSR", "OnClickStatusOverrides" },
 				objHost.ToDoCommands.Select(c => c.Handler).ToArray());
 		}

@@ -163,6 +163,9 @@ namespace Welririx.Billing.Tests
 			objHost.Open(Viewer, (int)drCopy[0]);
 			Assert.Equal(String.Format(objHost.GetMessage("HistoricRecord"), DateTime.Today.ToShortDateString(), "John Smith"), CreateTests.Bullets(objHost)[1]);
 			Assert.All(new[] { "lblRecord", "lblEditTerms", "lblUnArrange", "lblRearrange", "lblUpdateTransaction" }, c => Assert.False(objHost.Top.FindControl(c).Visible));
+			objHost.Open(Viewer, 2);
+			objHost.Click("lblEditTerms");
+			Assert.True(objHost.Top.FindFirst<Grid>().State.RowIsSelected("2"));
 		}
 
 		[Fact]
@@ -283,12 +286,16 @@ namespace Welririx.Billing.Tests
 			Assert.Equal(100m, objHost.Business.Row("ArrangementTransaction", 3)["TransactionAmount"]);
 
 			objHost.Answer("OK");
-			objHost.ChangeRow("gdPaymentTransactions", "edit", "4", new System.Collections.Generic.Dictionary<string, string> { { "gcAmount", "50" } });
+			objHost.ChangeRow("gdPaymentTransactions", "delete", "4", new System.Collections.Generic.Dictionary<string, string>());
+			objHost.ChangeRow("gdPaymentTransactions", "add", null, new System.Collections.Generic.Dictionary<string, string>
+				{ { "gcTransactionType", "Installment" }, { "gcTransactionDate", TestData.Day(70) }, { "gcAmount", "50" } });
 			objHost.Click("lblUpdateTransaction");
 
 			Assert.Null(objHost.Box);
 			Assert.Equal(new[] { 100m, 150m, 50m }, objHost.Business.Rows("ArrangementTransaction", t => (int)t["PaymentArrangementKey"] == 2).OrderBy(t => (int)t[0]).Select(t => (decimal)t["TransactionAmount"]).ToArray());
 			Assert.Contains(objHost.GetMessage("ModifiedArrangementTransaction"), CreateTests.Bullets(objHost));
+			objHost.Open(Viewer, 2);
+			Assert.Equal(3, Rows(objHost, "gdPaymentTransactions").Length);
 		}
 		#endregion
 	}

@@ -139,7 +139,7 @@ namespace Welririx.Billing
 
 		#region Aging
 		/// <summary>
-		/// Unpaid amounts whose bills are past due by more than p_iFrom and at most p_iTo days,
+		/// Unpaid amounts whose bills are past due by at least p_iFrom and fewer than p_iTo days,
 		/// leaving out line items whose pending state is not resolved.
 		/// </summary>
 		private decimal Aged(int p_iFrom, int p_iTo)
@@ -147,7 +147,7 @@ namespace Welririx.Billing
 			return Store.UnpaidResolved(b =>
 			{
 				int iDays = (DateTime.Today - ((DateTime)b["DueDate"]).Date).Days;
-				return (int)b["AccountKey"] == AccountKey && iDays > p_iFrom && iDays <= p_iTo;
+				return (int)b["AccountKey"] == AccountKey && iDays >= p_iFrom && iDays < p_iTo;
 			});
 		}
 
@@ -157,11 +157,11 @@ namespace Welririx.Billing
 			return drSetup == null ? 0 : (int)drSetup["AgingBlock" + p_iBlock];
 		}
 
-		public decimal AgingBalanceCurrent { get { return Aged(Int32.MinValue, 0); } }
-		public decimal AgingBalanceBlock1 { get { return Aged(0, Block(1)); } }
-		public decimal AgingBalanceBlock2 { get { return Aged(Block(1), Block(2)); } }
-		public decimal AgingBalanceBlock3 { get { return Aged(Block(2), Block(3)); } }
-		public decimal AgingBalanceBlock4 { get { return Aged(Block(3), Int32.MaxValue); } }
+		public decimal AgingBalanceCurrent { get { return Aged(Int32.MinValue, Block(1)); } }
+		public decimal AgingBalanceBlock1 { get { return Aged(Block(1), Block(2)); } }
+		public decimal AgingBalanceBlock2 { get { return Aged(Block(2), Block(3)); } }
+		public decimal AgingBalanceBlock3 { get { return Aged(Block(3), Block(4)); } }
+		public decimal AgingBalanceBlock4 { get { return Aged(Block(4), Int32.MaxValue); } }
 		#endregion
 
 		/// <summary>
@@ -367,12 +367,13 @@ namespace Welririx.Billing
 
 		/// <summary>
 		/// How many arrangements of the account hold the bill type: with p_bThisArrangement, the given
-		/// arrangement; otherwise the account's other arrangements that are not closed.
+		/// arrangement; otherwise the account's other arrangements that are not closed, leaving out
+		/// historic copies.
 		/// </summary>
 		public Result GetBillTypeCount(int p_iBillTypeKey, int p_iPaymentArrangementKey, bool p_bThisArrangement, int p_iAccountKey, ref int p_iCount)
 		{
 			IEnumerable<int> lstArrangements = p_bThisArrangement ? new[] { p_iPaymentArrangementKey }
-				: Store.Rows("PaymentArrangement", r => (int)r["AccountKey"] == p_iAccountKey && (int)r[0] != p_iPaymentArrangementKey && !PaymentArrangement.IsClosedStatus((string)r["ArrangementStatus"]))
+				: Store.Rows("PaymentArrangement", r => (int)r["AccountKey"] == p_iAccountKey && (int)r[0] != p_iPaymentArrangementKey && (int)r["ParentArrangementKey"] <= 1 && !PaymentArrangement.IsClosedStatus((string)r["ArrangementStatus"]))
 					.Select(r => (int)r[0]);
 			p_iCount = lstArrangements.Count(k => Store.Rows("ArrangementBillType", b => (int)b["PaymentArrangementKey"] == k && (int)b["BillTypeKey"] == p_iBillTypeKey).Any());
 			return Result.Success;
@@ -586,7 +587,7 @@ namespace Welririx.Billing
 				DataRow drStored = dtStored.Rows.Find(Converter.CastToInt(drEdited["gcArrangementTransactionKey"]));
 				if (sState == "DELETE")
 				{
-					if (drStored != null && (int)drStored["PaymentArrangementKey"] == iKey) drStored.Delete();
+					if (drStored != null && (int)drStored["PaymentArrangementKey"] == iKey) dtStored.Rows.Remove(drStored);
 					continue;
 				}
 				if (sState != "ADD" && sState != "UPDATE") continue;

@@ -170,9 +170,16 @@ namespace Welririx.Billing
 			get { return Store.Rows("ArrangementTransaction", t => (int)t["PaymentArrangementKey"] == PaymentArrangementKey).Sum(t => (decimal)t["TransactionAmount"]); }
 		}
 
+		/// <summary>
+		/// What the schedule made due on or before today, less the payments made.
+		/// </summary>
 		public decimal Balance
 		{
-			get { return ArrangementBalance; }
+			get
+			{
+				return Store.Rows("ArrangementTransaction", t => (int)t["PaymentArrangementKey"] == PaymentArrangementKey
+					&& ((string)t["TransactionType"] == ArrangementTransactionType.Payment.ToString() || ((DateTime)t["TransactionDateTime"]).Date <= DateTime.Today)).Sum(t => (decimal)t["TransactionAmount"]);
+			}
 		}
 
 		public int DaysBehind
@@ -312,11 +319,12 @@ namespace Welririx.Billing
 		}
 
 		/// <summary>
-		/// Stores a new arrangement with its bill types, schedule and first status history entry.
+		/// Stores a new arrangement with its bill types, schedule and first status history entry; a
+		/// payments-only arrangement has no total.
 		/// </summary>
 		public Result Add(string p_sReserved, string p_sMessage, bool p_bRollBack)
 		{
-			if (ArrangementBillTypes.Count == 0 || ArrangedTotalAmount <= 0)
+			if (ArrangementBillTypes.Count == 0 || (ArrangedTotalAmount <= 0 && !isPaymentsOnly))
 			{
 				return new Result(this, 1, ResultSeverity.Error, "An arrangement needs bill types and a total");
 			}
@@ -432,11 +440,14 @@ namespace Welririx.Billing
 
 		/// <summary>
 		/// The instalments: a regular amount, the final amount, their count, the last regular
-		/// instalment's date and the final payment's date.
+		/// instalment's date and the final payment's date. A payments-only arrangement pays the
+		/// arranged amount until the selected bill types' balance is covered, the last payment
+		/// taking the rest.
 		/// </summary>
 		public Result GetArrangePayments(ref decimal p_dPayment, ref decimal p_dFinalPayment, ref int p_iCount, ref DateTime p_dtLastInstallment, ref DateTime p_dtFinalPayment)
 		{
-			decimal dRemaining = ArrangedTotalAmount - DownPaymentAmount;
+			List<int> lstBillTypes = ArrangementBillTypes.Cast<IArrangementBillType>().Select(b => b.BillType.BillTypeKey).ToList();
+			decimal dRemaining = (isPaymentsOnly ? Store.UnpaidResolved(b => (int)b["AccountKey"] == Account.AccountKey && lstBillTypes.Contains((int)b["BillTypeKey"])) : ArrangedTotalAmount) - DownPaymentAmount;
 			if (dRemaining <= 0)
 			{
 				return new Result(this, 1, ResultSeverity.Failure, "Nothing remains to schedule");
@@ -454,7 +465,7 @@ namespace Welririx.Billing
 				case ArrangementType.FixedAmount:
 					if (ArrangedPaymentAmount <= 0) return new Result(this, 1, ResultSeverity.Failure, "No payment amount");
 					dRegular = ArrangedPaymentAmount;
-					iCount = Math.Max(1, (int)Math.Floor(dRemaining / dRegular));
+					iCount = Math.Max(1, (int)(isPaymentsOnly ? Math.Ceiling(dRemaining / dRegular) : Math.Floor(dRemaining / dRegular)));
 					break;
 				default:
 					iCount = 1;
