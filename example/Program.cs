@@ -108,7 +108,7 @@ namespace Welririx.Billing.Example
 		private static string Text(object p_objValue)
 		{
 			if (p_objValue is Welririx.UI.Web.Controls.GridState) return "grid " + ((Welririx.UI.Web.Controls.GridState)p_objValue).ID + " with rows " + String.Join(",", ((Welririx.UI.Web.Controls.GridState)p_objValue).SelectedRows.Cast<Welririx.UI.Web.Controls.GridState.GridRow>().Select(r => Converter.CastToString(r.Cells[0].Value)).ToArray()) + " selected";
-			if (p_objValue is DateTime) return ((DateTime)p_objValue).ToShortDateString();
+			if (p_objValue is DateTime) return (DateTime)p_objValue == DateTime.MinValue ? "" : ((DateTime)p_objValue).ToShortDateString();
 			if (p_objValue is decimal || p_objValue is double) return String.Format("{0:0.00}", p_objValue);
 			return Converter.CastToString(p_objValue);
 		}

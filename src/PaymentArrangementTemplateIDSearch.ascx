@@ -2,7 +2,7 @@
 <%@ Register TagPrefix="wx" Namespace="Welririx.UI.Web.Controls" Assembly="Welririx" %>
 <wx:SearchGridLayout id="sglTemplateID" runat="server">
 	<wx:GroupArea id="gaTemplateID" runat="server">
-		<wx:EditBox id="ebTemplateID" runat="server" LabelText="Template ID" />
+		<wx:EditBox id="ebTemplateID" runat="server" LabelText="Template ID" Bind="ArrangementTemplate.ID" />
 		<wx:Button id="btnTemplateSearch" runat="server" Text="Search" OnClick="PerformSearch" />
 	</wx:GroupArea>
 	<wx:Grid id="gdTemplateID" runat="server" KeyColumn="gcAddressTemplateKey">

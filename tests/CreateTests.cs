@@ -317,6 +317,23 @@ namespace Welririx.Billing.Tests
 			objHost.Click("lblPreviewTerms");
 
 			Assert.Contains("Guarantor: Robert Green", Bullets(objHost));
+			objHost.Close();
+			objHost.Click("btnSave");
+			objHost.Answer("OK");
+			Assert.Equal(2, Saved(objHost)["GuarantorKey"]);
+		}
+
+		[Fact]
+		public void FullAmountIsDueByTheDateTypedAfterChoosingIt()
+		{
+			Host objHost = Advance("rbFullAmount");
+			Assert.False(((EditBox)objHost.Top.FindControl("ebStartDateTime")).Enabled);
+			objHost.SetValue("ebDueBy", TestData.Day(20));
+			objHost.Click("btnSave");
+
+			DataRow drSaved = Saved(objHost);
+			Assert.Equal(new object[] { ArrangementType.FullAmount.ToString(), DateTime.Today.AddDays(20) }, new[] { drSaved["ArrangementType"], drSaved["StartDateTime"] });
+			Assert.Equal(new[] { 340m }, Schedule(objHost, (int)drSaved[0]));
 		}
 		#endregion
 

@@ -49,7 +49,11 @@ namespace Welririx.Billing.Tests
 			Host objHost = StartWithArrangement();
 			objHost.Open("Welririx.Billing.PaymentArrangementTemplateSearchApplet", "50");
 			Assert.Equal(new object[] { "3" }, objHost.Top.FindFirst<Grid>().State.Data.Table.Rows.Cast<DataRow>().Select(r => (object)r[0].ToString()).ToArray());
+			objHost.SetValue("ebTemplateID", "-50");
 			objHost.Click("btnTemplateSearch");
+			Assert.Equal(1, objHost.Top.FindFirst<Grid>().State.Data.Count);
+			objHost.Click("btnTemplateSelect");
+			Assert.NotNull(objHost.Top);
 			objHost.Select("gdTemplateID", true, "3");
 			objHost.Click("btnTemplateSelect");
 

@@ -148,9 +148,10 @@ namespace Welririx.Billing.Tests
 			objHost.ToDoAction("OnClickFlagSendNotice");
 			Assert.True((bool)Stored(objHost, 2)["isFlaggedForSendNotice"]);
 
-			objHost.Select("grdPaymentArrangementReview", true, "2", "3");
+			objHost.Select("grdPaymentArrangementReview", true, "3");
 			objHost.ToDoAction("OnClickUnFlagSendNotice");
-			Assert.False((bool)Stored(objHost, 2)["isFlaggedForSendNotice"]);
+			Assert.True((bool)Stored(objHost, 2)["isFlaggedForSendNotice"]);
+			Assert.False((bool)Stored(objHost, 3)["isFlaggedForSendNotice"]);
 			Assert.Equal(new[] { "2" }, ListedKeys(objHost));
 		}
 

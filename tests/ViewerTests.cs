@@ -269,9 +269,9 @@ namespace Welririx.Billing.Tests
 			objHost.ChangeRow("gdPaymentTransactions", "delete", "2", new System.Collections.Generic.Dictionary<string, string>());
 			Assert.Equal(new object[] { 100m, 200m }, Rows(objHost, "gdPaymentTransactions").Select(r => r["gcBalance"]).ToArray());
 
-			objHost.Business.Row("PaymentArrangement", 3)["StartDateTime"] = DateTime.Today;
-			objHost.Open(Viewer, 3);
-			objHost.ChangeRow("gdPaymentTransactions", "delete", "6", new System.Collections.Generic.Dictionary<string, string>());
+			objHost.Business.Row("ArrangementTransaction", 3)["PaymentKey"] = 7;
+			objHost.Open(Viewer, 2);
+			objHost.ChangeRow("gdPaymentTransactions", "delete", "3", new System.Collections.Generic.Dictionary<string, string>());
 			Assert.Equal(objHost.GetMessage("INVALIDDELETE"), objHost.Box.Text);
 		}
 

@@ -9,6 +9,7 @@ using System.Globalization;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Welririx.Core;
+using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 
@@ -90,7 +91,7 @@ namespace Welririx.UI.Web.Controls
 		public override object Value
 		{
 			get { return m_Value; }
-			set { m_Value = (value is string) ? ToValue((string)value, m_Format) : (value ?? (m_Format == TextFormats.Date ? null : (object)"")); }
+			set { m_Value = (value is string) ? ToValue((string)value, m_Format) : (value ?? (m_Format == TextFormats.Date ? (object)NullDefault.DateTimeDefault : "")); }
 		}
 
 		public override void SetText(string p_sText)
@@ -99,7 +100,8 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>
-		/// Types text by format: Date gives a DateTime or null, Currency a decimal, others the text.
+		/// Types text by format: Date gives a DateTime (NullDefault.DateTimeDefault when empty),
+		/// Currency a decimal, others the text.
 		/// </summary>
 		public static object ToValue(string p_sText, TextFormats p_eFormat)
 		{
@@ -107,7 +109,7 @@ namespace Welririx.UI.Web.Controls
 			if (p_eFormat == TextFormats.Date)
 			{
 				DateTime dtValue;
-				return DateTime.TryParse(p_sText, CultureInfo.CurrentCulture, DateTimeStyles.None, out dtValue) ? (object)dtValue : null;
+				return DateTime.TryParse(p_sText, CultureInfo.CurrentCulture, DateTimeStyles.None, out dtValue) ? dtValue : NullDefault.DateTimeDefault;
 			}
 			if (p_eFormat == TextFormats.Currency)
 			{
@@ -166,11 +168,21 @@ namespace Welririx.UI.Web.Controls
 			get { return m_Items; }
 		}
 
-		public string SelectedValue { get; set; }
+		private string m_SelectedValue;
+
+		/// <summary>
+		/// The selected option's value; with none selected, the first option's, as ASP.NET's
+		/// drop-down list gives.
+		/// </summary>
+		public string SelectedValue
+		{
+			get { return m_SelectedValue ?? (m_Items.Count > 0 ? m_Items[0].Value : ""); }
+			set { m_SelectedValue = value; }
+		}
 
 		public override object Value
 		{
-			get { return SelectedValue ?? (m_Items.Count > 0 ? m_Items[0].Value : ""); }
+			get { return SelectedValue; }
 			set { SelectedValue = Converter.CastToString(value); }
 		}
 	}
@@ -288,12 +300,15 @@ namespace Welririx.UI.Web.Controls
 			return AddLabel(p_sID, p_sText, "", true);
 		}
 
-		public Result AddLabel(string p_sID, string p_sText, string p_sOnClick, bool p_bVisible)
+		/// <summary>
+		/// Adds a label that raises p_sOnClick when clicked; the flag is a display option of the
+		/// real control that this stand-in does not draw (a link label is shown and clickable).
+		/// </summary>
+		public Result AddLabel(string p_sID, string p_sText, string p_sOnClick, bool p_bOption)
 		{
 			Label objLabel = new Label();
 			objLabel.ID = p_sID;
 			objLabel.Text = p_sText;
-			objLabel.Visible = p_bVisible;
 			if (!String.IsNullOrEmpty(p_sOnClick))
 			{
 				objLabel.Attributes["OnClick"] = p_sOnClick;

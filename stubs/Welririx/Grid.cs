@@ -55,6 +55,7 @@ namespace Welririx.UI.Web.Controls
 		public Grid()
 		{
 			m_State = new GridState(this);
+			CanEdit = CanAdd = CanDelete = true;
 		}
 
 		public GridColumnCollection Columns
@@ -65,6 +66,9 @@ namespace Welririx.UI.Web.Controls
 		public bool MultiSelect { get; set; }
 		public string Bind { get; set; }
 		public string KeyColumn { get; set; }
+		/// <summary>
+		/// Whether the user may edit, add or delete rows; true unless the applet says otherwise.
+		/// </summary>
 		public bool CanEdit { get; set; }
 		public bool CanAdd { get; set; }
 		public bool CanDelete { get; set; }

@@ -218,12 +218,23 @@ namespace Welririx.UI.Web
 		{
 			if (p_objApplet.Window == null || !m_Windows.Contains(p_objApplet.Window)) return;
 			p_objApplet.Window.FillBound();
-			IToDoList objList = p_objApplet as IToDoList;
-			if (objList != null && Top == p_objApplet.Window && Box == null)
+			if (p_objApplet is IToDoList && Top == p_objApplet.Window && Box == null)
 			{
-				Grid objGrid = p_objApplet.Window.FindFirst<Grid>();
-				Call(() => objList.UpdateToDoListGrid(Window.DecoratedName(objGrid), objGrid.State, User, new StringDictionary()));
+				UpdateToDoList(p_objApplet);
 			}
+		}
+
+		/// <summary>
+		/// The to-do page hands its list only the grid's state: the list does not see the page's grid.
+		/// </summary>
+		private Result UpdateToDoList(VisualApplet p_objApplet)
+		{
+			Window objWindow = p_objApplet.m_Window;
+			Grid objGrid = objWindow.FindFirst<Grid>();
+			p_objApplet.m_Window = null;
+			Result result = Call(() => ((IToDoList)p_objApplet).UpdateToDoListGrid(Window.DecoratedName(objGrid), objGrid.State, User, new StringDictionary()));
+			p_objApplet.m_Window = objWindow;
+			return result;
 		}
 		#endregion
 
@@ -252,6 +263,10 @@ namespace Welririx.UI.Web
 			if (sMethod == null)
 			{
 				return Remember(new Result(this, 1, ResultSeverity.Failure, "No event on " + p_sName));
+			}
+			if (!objControl.Visible || !((WebControl)objControl).Enabled)
+			{
+				return Remember(new Result(this, 1, ResultSeverity.Failure, p_sName + " is hidden or disabled"));
 			}
 			return Remember(RaiseFrom(objWindow, objControl, sMethod));
 		}
@@ -302,6 +317,10 @@ namespace Welririx.UI.Web
 		{
 			Grid objGrid = FindInTop(p_sGrid) as Grid;
 			if (objGrid == null) return Remember(new Result(this, 1, ResultSeverity.Failure, "No grid " + p_sGrid));
+			if (!objGrid.Visible || !objGrid.Enabled || !(p_sChange == "add" ? objGrid.CanAdd : p_sChange == "edit" ? objGrid.CanEdit : objGrid.CanDelete))
+			{
+				return Remember(new Result(this, 1, ResultSeverity.Failure, p_sGrid + " takes no " + p_sChange));
+			}
 			GridState objState = objGrid.State;
 			GridState.GridRow objRow = objState.EditorRow ?? (p_sKey == null ? objState.NewRow() : RowByKey(objState, p_sKey));
 			if (objRow == null) return Remember(new Result(this, 1, ResultSeverity.Failure, "No row " + p_sKey));
@@ -360,6 +379,7 @@ namespace Welririx.UI.Web
 				ControlValues = p_objWindow.Values(),
 				Page = p_objWindow.Page
 			};
+			p_objWindow.ValidationMessages.Clear();
 			p_objWindow.StoreBound();
 			Result result = Invoke(objApplet, p_sMethod, p_arrArgs, false);
 			Refresh(p_objWindow.Applet);
@@ -483,6 +503,7 @@ namespace Welririx.UI.Web
 				return Remember(new Result(this, 1, ResultSeverity.Failure, "No message box with a " + p_sButton + " button"));
 			}
 			Box = null;
+			foreach (Window objWindow in m_Windows) objWindow.ValidationMessages.Clear();
 			Result result = Result.Success;
 			if (objBox.Callback != null)
 			{
@@ -528,7 +549,7 @@ namespace Welririx.UI.Web
 			m_Windows.Add(objWindow);
 			result += objList.InitializeToDoListGrid(objGrid, User, new StringDictionary());
 			result += objApplet.InitialLoad();
-			result += objList.UpdateToDoListGrid(Window.DecoratedName(objGrid), objGrid.State, User, new StringDictionary());
+			result += UpdateToDoList(objApplet);
 			ToDoCommands = new MenuCommandCollection();
 			result += objList.PopulateToDoListActionCommands(ToDoCommands);
 			return Remember(result);

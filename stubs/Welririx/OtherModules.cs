@@ -23,24 +23,37 @@ namespace Welririx.Resources
 			get { return PagePath + "/ContactIdentityControl.ascx"; }
 		}
 
-		/// <summary>
-		/// The identity named; 1 when none is.
-		/// </summary>
-		public int PrimaryKey { get; private set; }
+		private string Named
+		{
+			get { return Converter.CastToString(GetControlValueContaining("ebContactIdentity")).Trim(); }
+		}
 
 		/// <summary>
-		/// Finds the named identity; an empty box names none, an unknown one fails.
+		/// The identity the box names by key or last name; 1 when it names none or an unknown one.
+		/// Setting another identity shows its last name in the box.
+		/// </summary>
+		public int PrimaryKey
+		{
+			get
+			{
+				DataRow drIdentity = Host.Current.Business.Rows("Identity", r => Converter.CastToString(r["IdentityKey"]) == Named
+					|| ((string)r["LastName"]).Equals(Named, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+				return drIdentity == null ? 1 : (int)drIdentity["IdentityKey"];
+			}
+			set
+			{
+				if (value == PrimaryKey) return;
+				DataRow drIdentity = Host.Current.Business.Row("Identity", value);
+				SetControlValueContaining("ebContactIdentity", drIdentity == null ? "" : drIdentity["LastName"]);
+			}
+		}
+
+		/// <summary>
+		/// Checks the named identity; an empty box names none, an unknown one fails.
 		/// </summary>
 		public Result OnValidate()
 		{
-			string sName = Converter.CastToString(GetControlValueContaining("ebContactIdentity")).Trim();
-			PrimaryKey = 1;
-			if (sName.Length == 0) return Result.Success;
-			DataRow drIdentity = Host.Current.Business.Rows("Identity", r => Converter.CastToString(r["IdentityKey"]) == sName
-				|| ((string)r["LastName"]).Equals(sName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
-			if (drIdentity == null) return new Result(this, 1, ResultSeverity.Failure, "No contact " + sName);
-			PrimaryKey = (int)drIdentity["IdentityKey"];
-			return Result.Success;
+			return Named.Length == 0 || PrimaryKey > 1 ? Result.Success : new Result(this, 1, ResultSeverity.Failure, "No contact " + Named);
 		}
 	}
 }

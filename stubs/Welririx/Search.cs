@@ -2,6 +2,7 @@
 // filled from a table or by criteria, that returns the selected row to its opener.
 using System;
 using System.Data;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.UI.Web;
@@ -48,6 +49,10 @@ namespace Welririx.Search
 			return PerformSearch(m_Criteria ?? new DBOperativeCollection(), false);
 		}
 
+		/// <summary>
+		/// Shows the records that meet the criteria and the filled search fields: a field's value
+		/// ends the value at the field's Bind path.
+		/// </summary>
 		protected Result PerformSearch(DBOperativeCollection p_objCriteria, bool p_bAppend)
 		{
 			m_Criteria = p_objCriteria;
@@ -56,15 +61,23 @@ namespace Welririx.Search
 			{
 				return new Result(this, 1, ResultSeverity.Failure, "No search grid");
 			}
-			return objGrid.AddData(Host.Current.Business.Search(p_objCriteria, CurrentUser));
+			DBOperativeCollection objCriteria = new DBOperativeCollection();
+			objCriteria.AddRange(p_objCriteria);
+			foreach (BoundControl objField in Window.Controls.OfType<BoundControl>().Where(c => !String.IsNullOrEmpty(c.Bind) && Converter.CastToString(c.Value).Trim().Length > 0))
+			{
+				objCriteria.Add(new IDOperativeByCommonID("", objField.Bind, ComparisonOperator.EndsWith, Converter.CastToString(objField.Value).Trim()));
+			}
+			return objGrid.AddData(Host.Current.Business.Search(objCriteria, CurrentUser));
 		}
 
 		/// <summary>
-		/// Returns the grid with its selected row to the opener; raised by the select button.
+		/// Returns the grid with its selected row to the opener; raised by the select button. With
+		/// no row selected the window stays open.
 		/// </summary>
 		public Result OnSearchSelect()
 		{
 			Grid objGrid = Window.FindFirst<Grid>();
+			if (objGrid.State.SelectedRows.Count == 0) return new Result(this, 1, ResultSeverity.Failure, "No row selected");
 			return Host.Current.CloseWindow(this, new object[] { objGrid.State });
 		}
 
