@@ -818,7 +818,8 @@ namespace Welririx.Billing
             Result result = Result.Success;
             p_eArrangementStatus = ArrangementStatus.Unknown;
 
-            // Histories with an entry are read; with none the previous status stays Unknown. The collection is re-sorted newest first by
+            // Histories with at least one entry are read; with none the previous status stays
+            // Unknown. The collection is re-sorted newest first by
             // AddedDateTime and reloaded, and the loop keeps only the first row, so the previous
             // status is the most recently added history's status.
             if (p_objArrangementStatusHistory.Count >= 1)
