@@ -36,8 +36,9 @@ namespace Welririx.Resources
 		{
 			get
 			{
-				DataRow drIdentity = Host.Current.Business.Rows("Identity", r => Converter.CastToString(r["IdentityKey"]) == Named
-					|| ((string)r["LastName"]).Equals(Named, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+				string sName = Named;
+				DataRow drIdentity = Host.Current.Business.Rows("Identity", r => Converter.CastToString(r["IdentityKey"]) == sName
+					|| ((string)r["LastName"]).Equals(sName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
 				return drIdentity == null ? 1 : (int)drIdentity["IdentityKey"];
 			}
 			set
