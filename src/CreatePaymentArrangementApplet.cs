@@ -3585,7 +3585,7 @@ namespace Welririx.Billing
                 {
                     int existingBillType = NullDefault.IntDefault;
 
-                    arrangementBillType.GetBillTypeCount(p_iBillTypeKey, paymentArrangement.PaymentArrangementKey, false, paymentArrangement.Account.AccountKey, ref existingBillType);
+                    result += arrangementBillType.GetBillTypeCount(p_iBillTypeKey, paymentArrangement.PaymentArrangementKey, false, paymentArrangement.Account.AccountKey, ref existingBillType);
 
                     if (existingBillType >= 1)
                     {

@@ -770,20 +770,24 @@ namespace Welririx.Billing
 			Result res = Result.Success;
 			DataRow dr = p_dtArrangementTransaction.NewRow();
 			// The new key is one more than the largest existing key, for example 7 when the
-			// highest is 6. If the table is empty, no row is added at all.
+			// highest is 6, or 2 when the table is empty.
 			DataRow[] drMax = p_dtArrangementTransaction.Select("gcArrangementTransactionKey = Max(gcArrangementTransactionKey)");
 			if(drMax.Length > 0)
 			{
 				dr["gcArrangementTransactionKey"] = Converter.CastToInt(drMax[0]["gcArrangementTransactionKey"]) + 1;
-				dr["gcTransactionType"] = p_gsArrangementTransaction.Cells["gcTransactionType"].Value;
-				dr["gcTransactionDate"] = Convert.ToDateTime(p_gsArrangementTransaction.Cells["gcTransactionDate"].Value).ToShortDateString();
-				dr["gcAmount"] = Converter.CastToDouble(p_gsArrangementTransaction.Cells["gcAmount"].Value);
-				// Marks the row as new. This lets delete remove it outright and keeps edit from
-				// changing its state to UPDATE.
-				dr["gcRowState"] = Mode.ADD;
-				p_dtArrangementTransaction.Rows.Add(dr);
-				p_dtArrangementTransaction.AcceptChanges();
 			}
+			else
+			{
+				dr["gcArrangementTransactionKey"] = 2;
+			}
+			dr["gcTransactionType"] = p_gsArrangementTransaction.Cells["gcTransactionType"].Value;
+			dr["gcTransactionDate"] = Convert.ToDateTime(p_gsArrangementTransaction.Cells["gcTransactionDate"].Value).ToShortDateString();
+			dr["gcAmount"] = Converter.CastToDouble(p_gsArrangementTransaction.Cells["gcAmount"].Value);
+			// Marks the row as new. This lets delete remove it outright and keeps edit from
+			// changing its state to UPDATE.
+			dr["gcRowState"] = Mode.ADD;
+			p_dtArrangementTransaction.Rows.Add(dr);
+			p_dtArrangementTransaction.AcceptChanges();
 			return res;
 		}
 

@@ -86,13 +86,15 @@ namespace Welririx.Billing
 			{
 				DataTable					TempTable				= new DataTable();
 
-				// The result of building the table is discarded here; a load failure still opens
-				// the view, with an empty or partly filled table.
-				this.SetupDataTable( nKey, TempTable );
-				result				+=		base.InitView(	true,
+				// A failure to build the table is returned, and the view is not opened.
+				result				+=		this.SetupDataTable( nKey, TempTable );
+				if(result.IsSuccess)
+				{
+					result			+=		base.InitView(	true,
 															true,
 															this.PagePath + "/PaymentArrangementLookupByAccount.ascx",
 															TempTable );
+				}
 			}
 
 			return result;

@@ -474,10 +474,10 @@ namespace Welririx.Billing
                 if (paymentArrangementExceptions.SelectedRows.Count > 0)
                 {
                     GridState.GridRow gRow = paymentArrangementExceptions.SelectedRows[0];
-                    // Only the first selected row is passed to the override dialog, as cell 0 cast
-                    // to int. On completion, OnCloseStatusOverrides applies the chosen status to
+                    // Only the first selected row's arrangement key is passed to the override
+                    // dialog. On completion, OnCloseStatusOverrides applies the chosen status to
                     // every selected row, not just this one.
-                    result += base.CallChildApplet(m_STATUSOVERRIDEAPPLETMoniker, new EventDelegate(this.OnCloseStatusOverrides), Converter.CastToInt(gRow.Cells[0].Value));
+                    result += base.CallChildApplet(m_STATUSOVERRIDEAPPLETMoniker, new EventDelegate(this.OnCloseStatusOverrides), Converter.CastToInt(gRow.Cells["PaymentArrangementKey"].Value));
                 }
                 else
                     result += this.DisplayMessage(m_INVALIDSELECTION);
@@ -619,9 +619,10 @@ namespace Welririx.Billing
                         if (paymentArrangment != null)
                         {
                             paymentArrangment.PaymentArrangementKey = lPaymentArrangementKey;
-                            result += paymentArrangment.LoadByKey();
+                            Result loadResult = paymentArrangment.LoadByKey();
+                            result += loadResult;
 
-                            if (result.IsSuccess == false)
+                            if (loadResult.IsSuccess == false)
                                 continue;
 
                             switch (p_sFunctionToBeCalled)

@@ -244,6 +244,14 @@ namespace Welririx.Billing.Tests
 			}
 
 			Assert.Equal(new[] { "2", "3", "5", "6", "4" }, Rows(objHost, "gdPaymentTransactions").Select(r => r[0].ToString()).ToArray());
+
+			// An arrangement with no schedule takes its first row too.
+			objHost = Start("JSMITH");
+			foreach (DataRow dr in objHost.Business.Rows("ArrangementTransaction", r => (int)r["PaymentArrangementKey"] == 2).ToArray()) dr.Table.Rows.Remove(dr);
+			objHost.Open(Viewer, 2);
+			objHost.ChangeRow("gdPaymentTransactions", "add", null, new System.Collections.Generic.Dictionary<string, string>
+				{ { "gcTransactionType", "Installment" }, { "gcTransactionDate", TestData.Day(40) }, { "gcAmount", "5" } });
+			Assert.Equal(new[] { "2" }, Rows(objHost, "gdPaymentTransactions").Select(r => r[0].ToString()).ToArray());
 		}
 
 		[Fact]
