@@ -514,21 +514,21 @@ namespace Welririx.Billing
                         {
                             // One arrangement component is reused for every selected row. Each
                             // pass sets the key and reloads it, so no state from the previous row
-                            // should be relied on. Because result accumulates, a failed load on
-                            // one row makes every later row skip its update.
+                            // should be relied on. Each row keeps its own result, so a failed row
+                            // does not make the later rows skip their update.
                             foreach (GridState.GridRow gRow in paymentArrangementExceptions.SelectedRows)
                             {
                                 paymentArrangement.PaymentArrangementKey = Converter.CastToInt(gRow.Cells["PaymentArrangementKey"].Value);
 
-                                result += paymentArrangement.LoadByKey();
-                                if (result.IsSuccess == true)
+                                Result rowResult = paymentArrangement.LoadByKey();
+                                if (rowResult.IsSuccess == true)
                                 {
                                     IArrangementStatusHistory arrangementStatusHistory = ServerApplication.NewComponent(m_ARRANGEMENTSTATUSHISTORYMoniker, base.CurrentUser) as IArrangementStatusHistory;
 
                                     if (arrangementStatusHistory != null)
                                     {
                                         ArrangementStatus eArrangementStatus = ArrangementStatus.Unknown;
-                                        result += GetLatestArrangementHistoryStatus(paymentArrangement.ArrangementStatusHistories, out eArrangementStatus);
+                                        rowResult += GetLatestArrangementHistoryStatus(paymentArrangement.ArrangementStatusHistories, out eArrangementStatus);
 
                                         // The new status is set on the arrangement before the
                                         // history lookup result is checked, so the in-memory
@@ -537,7 +537,7 @@ namespace Welririx.Billing
                                         // unboxes to int, or the cast throws.
                                         paymentArrangement.ArrangementStatus = (ArrangementStatus)(int)p_objParams[0];
 
-                                        if (result.IsSuccess == true)
+                                        if (rowResult.IsSuccess == true)
                                         {
                                             arrangementStatusHistory.Status = (ArrangementStatus)(int)p_objParams[0];
                                             // The third parameter is optional; when it is missing
@@ -552,10 +552,11 @@ namespace Welririx.Billing
                                             arrangementStatusHistory.ChangedBy = base.CurrentUser.Employee;
                                             arrangementStatusHistory.Reason = Converter.CastToString(p_objParams[1]);
 
-                                            result += paymentArrangement.UpdateArrangementStatus(arrangementStatusHistory);
+                                            rowResult += paymentArrangement.UpdateArrangementStatus(arrangementStatusHistory);
                                         }
                                     }
                                 }
+                                result += rowResult;
                             }
                             // The grid is refreshed even when some rows failed, so the list shows
                             // what was actually saved.
@@ -644,8 +645,9 @@ namespace Welririx.Billing
                             result += new Welririx.Core.Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                     "Payment Arrangement component is null in OnClickUnArrange().");
                     }
-                    if (result.IsSuccess)
-                        result += UpdateToDoListGrid(((GridState)dgState).ID, (GridState)dgState,base.VContext.CurrentUser,null);
+                    // The grid is refreshed even when some rows failed, so the list shows what
+                    // was actually saved.
+                    result += UpdateToDoListGrid(((GridState)dgState).ID, (GridState)dgState,base.VContext.CurrentUser,null);
                 }
                 else
                     result += DisplayMessage(m_INVALIDSELECTION);
@@ -720,16 +722,16 @@ namespace Welririx.Billing
                         GridState paymentArrangementExceptions = (GridState)gridContainer;
                         if (paymentArrangementExceptions.SelectedRows.Count > 0)
                         {
-                            // Result accumulates across rows, so after the first failure the
-                            // remaining rows are loaded but not updated. Unlike the status
-                            // override, this path does not refresh the grid afterwards.
+                            // Each row keeps its own result, so a failed row does not stop the
+                            // later rows. Unlike the status override, this path does not refresh
+                            // the grid afterwards.
                             foreach (GridState.GridRow gRow in paymentArrangementExceptions.SelectedRows)
                             {
                                 paymentArrangement.PaymentArrangementKey = Converter.CastToInt(gRow.Cells["PaymentArrangementKey"].Value);
 
-                                result += paymentArrangement.LoadByKey();
+                                Result rowResult = paymentArrangement.LoadByKey();
 
-                                if (result.IsSuccess == true)
+                                if (rowResult.IsSuccess == true)
                                 {
                                     // The status is changed before the history component is
                                     // created, so a null history component leaves the loaded
@@ -741,8 +743,8 @@ namespace Welririx.Billing
                                     {
                                         ArrangementStatus eArrangementStatus = ArrangementStatus.Unknown;
 
-                                        result += GetLatestArrangementHistoryStatus(paymentArrangement.ArrangementStatusHistories, out eArrangementStatus);
-                                        if (result.IsSuccess == true)
+                                        rowResult += GetLatestArrangementHistoryStatus(paymentArrangement.ArrangementStatusHistories, out eArrangementStatus);
+                                        if (rowResult.IsSuccess == true)
                                         {
                                             arrangementStatusHistory.Status = ArrangementStatus.Closed_Unarranged;
                                             arrangementStatusHistory.PreviousStatus = eArrangementStatus;
@@ -752,10 +754,11 @@ namespace Welririx.Billing
                                             arrangementStatusHistory.PaymentArrangement.PaymentArrangementKey = paymentArrangement.PaymentArrangementKey;
                                             arrangementStatusHistory.HistoricArrangement.PaymentArrangementKey = paymentArrangement.PaymentArrangementKey;
                                             arrangementStatusHistory.Reason = Converter.CastToString(p_objParams[0]);
-                                            result += paymentArrangement.UpdateArrangementStatus(arrangementStatusHistory);
+                                            rowResult += paymentArrangement.UpdateArrangementStatus(arrangementStatusHistory);
                                         }
                                     }
                                 }
+                                result += rowResult;
                             }
                         }
                     }
