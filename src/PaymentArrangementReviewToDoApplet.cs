@@ -814,7 +814,7 @@ namespace Welririx.Billing
         #region GetLatestArrangementHistoryStatus
         /// <summary>
         /// Returns the status of the newest status history entry for an arrangement, or Unknown
-        /// when there are fewer than two entries. The out value is always assigned, even when
+        /// when there are none. The out value is always assigned, even when
         /// sorting or loading fails.
         /// </summary>
         private Result GetLatestArrangementHistoryStatus(IArrangementStatusHistoryCollection p_objArrangementStatusHistory, out ArrangementStatus p_eArrangementStatus)
