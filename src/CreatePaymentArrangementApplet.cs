@@ -282,7 +282,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in InitView().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in InitView().");
             }
 
             if (result.IsSuccess)
@@ -374,12 +374,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Load Failed Payment Arrangement object in InitView().");
+                    result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Load Failed Payment Arrangement object in InitView().");
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in InitView().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in InitView().");
             }
 
             return result;
@@ -506,12 +506,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Arrangement Template grid State Control not found in OnClosePaymentArrangementTemplateID().");
+                        result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Arrangement Template grid State Control not found in OnClosePaymentArrangementTemplateID().");
                     }
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement object not found in OnClosePaymentArrangementTemplateID().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement object not found in OnClosePaymentArrangementTemplateID().");
                 }
             }
 
@@ -707,7 +707,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement object not found in OnClickPreviewTerms().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement object not found in OnClickPreviewTerms().");
             }
 
             return result;
@@ -747,7 +747,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement object not found in OnClickPreviewTerms().");
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement object not found in OnClickPreviewTerms().");
                     }
                 }
             }
@@ -768,7 +768,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement object not found in OnClickSelect().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement object not found in OnClickSelect().");
             }
             return result;
         }
@@ -800,7 +800,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "ArrangementTemplate not found in onSelectArrangeType().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "ArrangementTemplate not found in onSelectArrangeType().");
             }
 
             return result;
@@ -832,7 +832,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "ArrangementTemplate not found in onSelectPayments().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "ArrangementTemplate not found in onSelectPayments().");
                 }
             }
             return result;
@@ -864,7 +864,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "ArrangementTemplate not found in onSelectPaymentAmount().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "ArrangementTemplate not found in onSelectPaymentAmount().");
                 }
             }
             return result;
@@ -897,7 +897,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Amount Due By not found in OnSelectFullAmountDueBy().");
+                            result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Amount Due By not found in OnSelectFullAmountDueBy().");
                         }
 
                         if (result.IsSuccess)
@@ -908,7 +908,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in OnSelectFullAmountDueBy().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in OnSelectFullAmountDueBy().");
                 }
             }
             return result;
@@ -928,7 +928,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Empty PaymentsFrequency in onSelectPaymentsFrequency().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Empty PaymentsFrequency in onSelectPaymentsFrequency().");
             }
 
             return result;
@@ -948,7 +948,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Empty PaymentsFrequency in onSelectPaymentAmountFrequency().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Empty PaymentsFrequency in onSelectPaymentAmountFrequency().");
             }
             return result;
         }
@@ -974,7 +974,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null component Payment Arrangement in OnArrangedByClose().");
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null component Payment Arrangement in OnArrangedByClose().");
                     }
                 }
             }
@@ -1174,7 +1174,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in SavePaymentArrangement().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in SavePaymentArrangement().");
                 }
             }
             return result;
@@ -1254,12 +1254,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement status history object in OnCloseConfirmation().");
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement status history object in OnCloseConfirmation().");
                     }
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in OnCloseConfirmation().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in OnCloseConfirmation().");
                 }
             }
 
@@ -1283,12 +1283,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Amount Due By not found in OnChangeFullAmountDue().");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Amount Due By not found in OnChangeFullAmountDue().");
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in OnChangeFullAmountDue().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in OnChangeFullAmountDue().");
             }
             return result;
         }
@@ -1330,7 +1330,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in OnClickPaymentOnly().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in OnClickPaymentOnly().");
             }
 
             return result;
@@ -1377,7 +1377,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in ClearPaymentArrangement().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in ClearPaymentArrangement().");
             }
 
             return result;
@@ -1408,7 +1408,7 @@ namespace Welririx.Billing
             }
             catch (Exception Ex)
             {
-                result += new Result(this, (long)ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Failed to create Bill Type Info DataTable Column in CreateBillTypeInfoDataTable().", Ex);
+                result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Failed to create Bill Type Info DataTable Column in CreateBillTypeInfoDataTable().", Ex);
             }
 
             return result;
@@ -1538,7 +1538,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "ddArrangementType not found in FillArrangementType().");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "ddArrangementType not found in FillArrangementType().");
             }
 
             return result;
@@ -1574,7 +1574,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Frequency drop down not found in FillFrequency().");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Frequency drop down not found in FillFrequency().");
             }
 
             return result;
@@ -1604,7 +1604,7 @@ namespace Welririx.Billing
             }
             catch (Exception ex)
             {
-                result += new Result(this, (long)ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Failed to Fill Bill Type Info object in FillTypeInfoDataTable().", ex);
+                result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Failed to Fill Bill Type Info object in FillTypeInfoDataTable().", ex);
             }
 
             return result;
@@ -1748,7 +1748,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement bill type not found in GetSelctedBillType().");
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement bill type not found in GetSelctedBillType().");
                     }
                 }
                 else
@@ -1765,7 +1765,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in GetSelctedBillType().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in GetSelctedBillType().");
             }
             return result;
         }
@@ -1803,7 +1803,7 @@ namespace Welririx.Billing
                                     }
                                     else
                                     {
-                                        result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Current Aging Block not found in PopulateAgingBlock().");
+                                        result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Current Aging Block not found in PopulateAgingBlock().");
                                         break;
                                     }
                                 }
@@ -1842,7 +1842,7 @@ namespace Welririx.Billing
                                         }
                                         else
                                         {
-                                            result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Current Aging Block not found in PopulateAgingBlock().");
+                                            result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Current Aging Block not found in PopulateAgingBlock().");
                                             break;
                                         }
                                     }
@@ -1852,13 +1852,13 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Aging Block Setup in PopulateAgingBlock().");
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Aging Block Setup in PopulateAgingBlock().");
                     }
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Account object in PopulateAgingBlock().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Account object in PopulateAgingBlock().");
             }
 
             return result;
@@ -1968,7 +1968,7 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Bill Collection object in PopulateBillTypesGrid().");
+                                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Bill Collection object in PopulateBillTypesGrid().");
                                 }
                             }
                             #endregion
@@ -2011,7 +2011,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Bill Type Info Grid not found in PopulateBillTypesGrid().");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Bill Type Info Grid not found in PopulateBillTypesGrid().");
                 }
             }
             #endregion
@@ -2032,7 +2032,7 @@ namespace Welririx.Billing
             #region validation
             if (paymentArrangement == null)
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in CheckBeforeInitialLoad().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in CheckBeforeInitialLoad().");
             }
 
             #endregion
@@ -2046,7 +2046,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Bill Collection object in CheckBeforeInitialLoad().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Bill Collection object in CheckBeforeInitialLoad().");
                 }
             }
 
@@ -2194,7 +2194,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Bill Collection object in RenderPageControl().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Bill Collection object in RenderPageControl().");
                 }
 
                 if (result.IsSuccess)
@@ -2287,13 +2287,13 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Advance Config state object in RenderPageControl().");
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Advance Config state object in RenderPageControl().");
                     }
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in RenderPageControl().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in RenderPageControl().");
             }
 
             return result;
@@ -2425,7 +2425,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in SavePaymentArrangement().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in SavePaymentArrangement().");
             }
 
             return result;
@@ -2466,12 +2466,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null IsRearrange object in OnSavePaymentArrangement().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null IsRearrange object in OnSavePaymentArrangement().");
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in SavePaymentArrangement().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in SavePaymentArrangement().");
             }
             return result;
         }
@@ -2497,7 +2497,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in SavePaymentArrangement().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Payment Arrangement object in SavePaymentArrangement().");
             }
 
             return result;
@@ -2583,7 +2583,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Bill Type grid Control not found in SetArrangedBillTypeCollection().");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Bill Type grid Control not found in SetArrangedBillTypeCollection().");
             }
             return result;
         }
@@ -2762,7 +2762,7 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Arranged Bill type Collection object in SetArrangementBillTypeCollection().");
+                                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Arranged Bill type Collection object in SetArrangementBillTypeCollection().");
                                 }
 
                                 if (result.IsSuccess)
@@ -2775,12 +2775,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetArrangementBillTypeCollection().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetArrangementBillTypeCollection().");
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Payment Arrangement bill type grid not found in SetArrangementBillTypeCollection().");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Payment Arrangement bill type grid not found in SetArrangementBillTypeCollection().");
             }
             return result;
         }
@@ -2799,7 +2799,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetArrangementTypeFrequency().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetArrangementTypeFrequency().");
             }
             return result;
         }
@@ -2881,7 +2881,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Yearly Average control not found in SetBilledAverages().");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Yearly Average control not found in SetBilledAverages().");
             }
 
             if (result.IsSuccess)
@@ -2894,7 +2894,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Monthly Average control not found in SetBilledAverages().");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Monthly Average control not found in SetBilledAverages().");
                 }
             }
 
@@ -2908,7 +2908,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Weekly Average control not found in SetBilledAverages().");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Weekly Average control not found in SetBilledAverages().");
                 }
             }
 
@@ -2922,7 +2922,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Daily Average control not found in SetBilledAverages().");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Daily Average control not found in SetBilledAverages().");
                 }
             }
 
@@ -2973,7 +2973,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetDefaultTemplate().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetDefaultTemplate().");
             }
 
             return result;
@@ -3149,7 +3149,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetFrequencyForFixedPeriod().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetFrequencyForFixedPeriod().");
             }
 
             return result;
@@ -3235,7 +3235,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Payment Arrangement bill Type grid not found in SetTotalArrangedAmount().");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Payment Arrangement bill Type grid not found in SetTotalArrangedAmount().");
                 }
             }
             else
@@ -3266,7 +3266,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Payment Arrangement bill Type grid not found in SetTotalArrangedAmount().");
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Payment Arrangement bill Type grid not found in SetTotalArrangedAmount().");
                 }
             }
             #endregion
@@ -3309,7 +3309,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetTotalArrangedAmount().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in SetTotalArrangedAmount().");
                 }
             }
 
@@ -3332,13 +3332,13 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    editBox.Text = Converter.CastToString(p_objPaymentArrangement.StartDateTime.ToShortDateString());
+                    editBox.Text = p_objPaymentArrangement.StartDateTime.ToShortDateString();
                     result += EnabledStartDateTime(false);
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Payment Arrangement Full Amount Due By not found in SetFullAmountDueBy().");
+                result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Payment Arrangement Full Amount Due By not found in SetFullAmountDueBy().");
             }
 
             return result;
@@ -3355,7 +3355,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Frequency Control object not found in SetDropDownFrequency().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Null Frequency Control object not found in SetDropDownFrequency().");
             }
 
 
@@ -3556,12 +3556,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in ValidateUserInput().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in ValidateUserInput().");
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Advance config value in state object not found in ValidateUserInput().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Advance config value in state object not found in ValidateUserInput().");
             }
             #endregion validation
 
@@ -3594,12 +3594,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement bill type not found in ValidateBillType().");
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement bill type not found in ValidateBillType().");
                 }
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in ValidateBillType().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in ValidateBillType().");
             }
             return result;
         }

@@ -311,7 +311,7 @@ namespace Welririx.Billing
 			{
 				// Both key handlers continue only when the key is not empty. They then reload and
 				// re-render everything for the new key.
-				res = res + AssignDefaultObjects(ServerApplication.GetInt((int)p_objPaymentArrangementKey));
+				res = res + AssignDefaultObjects(ServerApplication.GetInt(p_objPaymentArrangementKey));
 				res = res + RefreshInfoViewer();
 			}
 			return res;
@@ -634,7 +634,7 @@ namespace Welririx.Billing
 						if(arrSourceIds[NullDefault.IntDefault].Split(Convert.ToChar("_"))[arrSourceIds.Length].Equals(m_PAYMENTARRANGEMENTTERMSGrid) == true)
 						{
 							res = res + SetTransactionType(Converter.CastToString(p_objParams[0]) 
-								, Converter.CastToString(arrSourceIds[NullDefault.IntDefault]) , "gcTransactionType");
+								, arrSourceIds[NullDefault.IntDefault] , "gcTransactionType");
 						}
 					}
 					else
@@ -642,7 +642,7 @@ namespace Welririx.Billing
 						if(arrSourceIds[NullDefault.IntDefault].Equals(m_PAYMENTARRANGEMENTTERMSGrid) == true)
 						{
 							res = res + SetTransactionType(Converter.CastToString(p_objParams[0]) 
-								, Converter.CastToString(arrSourceIds[NullDefault.IntDefault]) , "gcTransactionType");
+								, arrSourceIds[NullDefault.IntDefault] , "gcTransactionType");
 						}
 					}
 				}

@@ -183,7 +183,7 @@ namespace Welririx.Billing
 				// The exception message and method name are kept in the result so the failure can
 				// be traced without a rethrow.
 				result				+=		new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
-													Converter.CastToString( e.Message ) + " in SetupDataTable()", e );
+													e.Message + " in SetupDataTable()", e );
 
 			}
 			return result;

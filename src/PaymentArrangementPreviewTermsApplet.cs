@@ -99,7 +99,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    objResult += new Result(this, (int)ResultCodesApplet.NULLComponent, ResultSeverity.Failure, @"Payment Arrangement object not found in InitView().");
+                    objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Failure, @"Payment Arrangement object not found in InitView().");
                 }
             }
             return objResult;
@@ -137,13 +137,13 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            eRes += new Result(this, (int)ResultCodesApplet.NULLComponent, ResultSeverity.Failure, @"Payment Arrangement Preview object not found in InitialLoad().");
+                            eRes += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Failure, @"Payment Arrangement Preview object not found in InitialLoad().");
                         }
                     }
                 }
                 else
                 {
-                    eRes += new Result(this, (int)ResultCodesApplet.NULLComponent, ResultSeverity.Failure, @"Payment Arrangement object not found in InitialLoad().");
+                    eRes += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Failure, @"Payment Arrangement object not found in InitialLoad().");
                 }
             }
             return eRes;
@@ -265,7 +265,7 @@ namespace Welririx.Billing
                     }
                     else if (p_objPaymentArrangement.ArrangementTemplate.ArrangementTemplateKey > 1)
                     {
-                        sPreviewString = String.Format(sMessage, p_objPaymentArrangement.DownPaymentAmount.ToString("C"), Converter.CastToString(DateTime.Today.AddDays(p_objPaymentArrangement.ArrangementTemplate.DownPaymentDueDays).ToShortDateString()));
+                        sPreviewString = String.Format(sMessage, p_objPaymentArrangement.DownPaymentAmount.ToString("C"), DateTime.Today.AddDays(p_objPaymentArrangement.ArrangementTemplate.DownPaymentDueDays).ToShortDateString());
                     }
                     else
                     {
@@ -276,7 +276,7 @@ namespace Welririx.Billing
             }
 
             //PromiseDateTerms || FixedPayments || PerOfPayments
-            switch ((ArrangementType)p_objPaymentArrangement.ArrangementType)
+            switch (p_objPaymentArrangement.ArrangementType)
             { 
                 case ArrangementType.Promise:
                     //PromiseDateTerms
@@ -372,7 +372,7 @@ namespace Welririx.Billing
 				{
                     if (sMessage.Length > 0)
                     {
-                        sPreviewString = Converter.CastToString(sMessage) + @" " + Converter.CastToString(p_objPaymentArrangement.Guarantor.FirstName) + " " + Converter.CastToString(p_objPaymentArrangement.Guarantor.LastName);
+                        sPreviewString = sMessage + @" " + p_objPaymentArrangement.Guarantor.FirstName + " " + p_objPaymentArrangement.Guarantor.LastName;
                     }
 					p_arrCurrentBullets.Add(sPreviewString);
 				}

@@ -252,7 +252,7 @@ namespace Welririx.Billing
             {
                 eRes += new Result(
                     this,
-                    (int)AppletResultCodes.NULLComponent,
+                    AppletResultCodes.NULLComponent,
                     ResultSeverity.Failure,
                     @"StateValue NOT FOUND in GetPaymentArrangementRunStateValue().");
             }
@@ -393,7 +393,7 @@ namespace Welririx.Billing
             {
                 eRes += new Result(
                     this,
-                    (int)AppletResultCodes.NOTFOUNDControl,
+                    AppletResultCodes.NOTFOUNDControl,
                     ResultSeverity.Failure,
                     @"Control " + p_sControlID + " NOT FOUND in GetFormControlValue.");
             }
@@ -426,7 +426,7 @@ namespace Welririx.Billing
             {
                 eRes += new Result(
                     this,
-                    (int)AppletResultCodes.NOTFOUNDControl,
+                    AppletResultCodes.NOTFOUNDControl,
                     ResultSeverity.Failure,
                     @"Control " + p_sControlID + " NOT FOUND in GetFormControlValue.");
             }
@@ -463,7 +463,7 @@ namespace Welririx.Billing
             {
                 eRes += new Result(
                     this,
-                    (int)AppletResultCodes.NULLComponent,
+                    AppletResultCodes.NULLComponent,
                     ResultSeverity.Failure,
                     @"PaymentArrangementRunConfig is NULL in SetPaymentArrangementReviewTaskCondition().");
             }

@@ -377,7 +377,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                         "Null Payment Arrangement component in PopulateToDoListActionCommands().");
             }
 
@@ -560,7 +560,7 @@ namespace Welririx.Billing
                             }
                             // The grid is refreshed even when some rows failed, so the list shows
                             // what was actually saved.
-                            result += UpdateToDoListGrid(((GridState)paymentArrangementExceptions).ID, (GridState)paymentArrangementExceptions,base.CurrentUser, null);
+                            result += UpdateToDoListGrid(paymentArrangementExceptions.ID, paymentArrangementExceptions,base.CurrentUser, null);
                         }
                     }
                     else
@@ -647,7 +647,7 @@ namespace Welririx.Billing
                     }
                     // The grid is refreshed even when some rows failed, so the list shows what
                     // was actually saved.
-                    result += UpdateToDoListGrid(((GridState)dgState).ID, (GridState)dgState,base.VContext.CurrentUser,null);
+                    result += UpdateToDoListGrid(dgState.ID, dgState,base.VContext.CurrentUser,null);
                 }
                 else
                     result += DisplayMessage(m_INVALIDSELECTION);
