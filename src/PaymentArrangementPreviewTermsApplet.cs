@@ -41,7 +41,7 @@ namespace Welririx.Billing
         {
             get
             {
-                return this.PagePath + @"/PaymentArrangementPreviewTerms.aspx";
+                return this.PagePath + "/" + m_PAYMENTARRANGEMENTPREVIEWTERMSPage;
             }
         }
 

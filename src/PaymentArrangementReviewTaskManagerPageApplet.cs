@@ -36,7 +36,7 @@ namespace Welririx.Billing
         {
             get
             {
-                return this.PagePath + @"/PaymentArrangementReviewTaskManager.ascx";
+                return this.PagePath + "/" + m_PAYMENTARRANGEMENTREVIEWTASKMANAGERASCX;
             }
         }
         

@@ -453,7 +453,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = result + new Welririx.Core.Result(this, 1L, ResultSeverity.Error,
+                result = result + new Welririx.Core.Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                             "Could not find the Review Batch Exceptions List in OnClickCreateSR().");
             }
             return result;
@@ -654,7 +654,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result = result + new Welririx.Core.Result(this, 1L, ResultSeverity.Error,
+                result = result + new Welririx.Core.Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Could not find the Review Batch Exceptions List in PerformAction().");
             }
             return result;

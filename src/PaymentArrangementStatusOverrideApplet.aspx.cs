@@ -217,7 +217,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_objResult += new Result(this, 1, ResultSeverity.Error, "Control not found in PopulateStatusDropDown()");
+				l_objResult += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control not found in PopulateStatusDropDown()");
 			}
 
 			return l_objResult;
@@ -257,7 +257,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						l_objResult += new Result(this, 1, ResultSeverity.Error, "Control not found in SetControlsValues()");
+						l_objResult += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control not found in SetControlsValues()");
 					}
 
 					EditBox l_objReasonEdit = FindControl(m_REASONEditBox) as EditBox;
@@ -267,13 +267,13 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						l_objResult += new Result(this, 1, ResultSeverity.Error, "Control not found in SetControlsValues()");
+						l_objResult += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Control not found in SetControlsValues()");
 					}
 				}
 			}
 			else
 			{
-				l_objResult += new Result(this, 0, ResultSeverity.Error, "Null PaymentArrangement object in SetControlsValues()");
+				l_objResult += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null PaymentArrangement object in SetControlsValues()");
 			}
 
 			return l_objResult;

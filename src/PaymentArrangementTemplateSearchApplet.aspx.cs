@@ -14,9 +14,6 @@ namespace Welririx.Billing
 	{
 		#region attributes
 
-		/// <summary>
-		/// Not used; PageUrl builds the same file name as a literal.
-		/// </summary>
 		private const string m_ARRANGEMENTTEMPLATESEARCHPage = "PaymentArrangementTemplateIDSearch.ascx";
 		private const string m_PRODUCTFAMILY = "Billing";
 
@@ -27,7 +24,7 @@ namespace Welririx.Billing
 		{
 			get
 			{
-				return PagePath + "/PaymentArrangementTemplateIDSearch.ascx";
+				return PagePath + "/" + m_ARRANGEMENTTEMPLATESEARCHPage;
 			}
 		}
 
