@@ -112,7 +112,7 @@ namespace Welririx.Billing
         private const string m_BILLTYPEGrid = "gdBillType";
 
         // Constant values for user control names and their equivalent EditBox component names
-        private const string m_PAYMENTARRANGEMENTTERMSUserConatiner = "uccPaymentArrangementTerms";
+        private const string m_PAYMENTARRANGEMENTTERMSUserContainer = "uccPaymentArrangementTerms";
         private const string m_PAYMENTARRANGEMENTUserContainer = "uccPaymentArrangement";
         private const string m_PAYMENTTERMSGroupArea = "gaPaymentTerms";
         private const string m_ArrangementTypeUCC = "uccArrangementType";
@@ -1021,9 +1021,9 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            bool bProceedFurther = NullDefault.BoolDefault;
+            bool bIncludeCurrent = NullDefault.BoolDefault;
 
-            bProceedFurther = (bool)GetControlValueContaining(GetDecoratedName(m_INCLUDECURRENTCheckBox));
+            bIncludeCurrent = (bool)GetControlValueContaining(GetDecoratedName(m_INCLUDECURRENTCheckBox));
             if (result.IsSuccess)
             {
                 result += SetTotalArrangedAmount(false);
@@ -1713,7 +1713,7 @@ namespace Welririx.Billing
         /// <summary>
         /// Determines if a billtype is selected already or not
         /// </summary>
-        private Result GetSelctedBillType(int p_iBillTypeKey, bool p_bUsedBillTypeFlag, out string p_sSelected)
+        private Result GetSelectedBillType(int p_iBillTypeKey, bool p_bUsedBillTypeFlag, out string p_sSelected)
         {
             Result result = Result.Success;
 
@@ -1748,7 +1748,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement bill type not found in GetSelctedBillType().");
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement bill type not found in GetSelectedBillType().");
                     }
                 }
                 else
@@ -1765,7 +1765,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in GetSelctedBillType().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Payment Arrangement not found in GetSelectedBillType().");
             }
             return result;
         }
@@ -1952,18 +1952,18 @@ namespace Welririx.Billing
                             #region Retrieve Bills for Account for BillType
                             if (result.IsSuccess)
                             {
-                                IBillCollection account = NewComponent(m_BILLSMoniker, CurrentUser) as IBillCollection;
-                                if (account != null)
+                                IBillCollection billTypeBills = NewComponent(m_BILLSMoniker, CurrentUser) as IBillCollection;
+                                if (billTypeBills != null)
                                 {
-                                    account.BillType = bill.BillType.BillTypeKey;
-                                    account.Account = bill.Account.AccountKey;
-                                    result += account.Load();
+                                    billTypeBills.BillType = bill.BillType.BillTypeKey;
+                                    billTypeBills.Account = bill.Account.AccountKey;
+                                    result += billTypeBills.Load();
                                     if (result.IsSuccess)
                                     {
                                         // dOldestDelinquentDate is declared outside the loop. A
                                         // bill type whose load fails keeps the date from the
                                         // previous type.
-                                        account.GetOldestDueDate(ref dOldestDelinquentDate);
+                                        billTypeBills.GetOldestDueDate(ref dOldestDelinquentDate);
                                     }
                                 }
                                 else
@@ -1982,7 +1982,7 @@ namespace Welririx.Billing
                                 result += ValidateBillType(bill.BillType.BillTypeKey, out bBillTypeUsed);
                                 if (result.IsSuccess)
                                 {
-                                    result += GetSelctedBillType(bill.BillType.BillTypeKey, bBillTypeUsed, out sSelect);
+                                    result += GetSelectedBillType(bill.BillType.BillTypeKey, bBillTypeUsed, out sSelect);
                                 }
                                 if (result.IsSuccess)
                                 {
@@ -2538,12 +2538,12 @@ namespace Welririx.Billing
                                 bool bBillTypeUsed = NullDefault.BoolDefault;
                                 IPaymentArrangement existingArrangement = null;
 
-                                int sBillTypeKey = Converter.CastToInt(dr["gcBillTypeKey"]);
-                                result += ValidateBillType(sBillTypeKey, out bBillTypeUsed);
+                                int iBillTypeKey = Converter.CastToInt(dr["gcBillTypeKey"]);
+                                result += ValidateBillType(iBillTypeKey, out bBillTypeUsed);
                                 if (bBillTypeUsed)
                                 {
                                     //Get any current existing arrangement
-                                    result += GetExistingArrangementForBillType(sBillTypeKey, p_objPaymentArrangement.Account, out existingArrangement);
+                                    result += GetExistingArrangementForBillType(iBillTypeKey, p_objPaymentArrangement.Account, out existingArrangement);
                                     // A bill type counts as used only when an open arrangement on
                                     // the account really holds it. A count from ValidateBillType
                                     // alone is not enough.
@@ -2558,7 +2558,7 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    result += DisplayInformationOnExistingArrangement(sBillTypeKey, existingArrangement);
+                                    result += DisplayInformationOnExistingArrangement(iBillTypeKey, existingArrangement);
                                 }
                             }
                         }
@@ -2876,8 +2876,8 @@ namespace Welririx.Billing
             object objYearlyControl = FindControl(m_YEARLYBILLEDEditBox);
             if (objYearlyControl != null)
             {
-                EditBox dailyEditBox = objYearlyControl as EditBox;
-                dailyEditBox.Text = Converter.CastToString(p_dBillAmount);
+                EditBox yearlyEditBox = objYearlyControl as EditBox;
+                yearlyEditBox.Text = Converter.CastToString(p_dBillAmount);
             }
             else
             {
@@ -2939,12 +2939,12 @@ namespace Welririx.Billing
             object objControl = FindControl(m_EMPLOYEENAMEEditBox);
             if (objControl != null)
             {
-                EditBox ebgeEmployeeName = (EditBox)objControl;
+                EditBox ebEmployeeName = (EditBox)objControl;
 
                 IPaymentArrangement paymentArrangement = (IPaymentArrangement)CompList.GetByID(m_PAYMENTARRANGEMENT);
                 if (paymentArrangement != null)
                 {
-                    ebgeEmployeeName.Text = paymentArrangement.ArrangedBy.Name;
+                    ebEmployeeName.Text = paymentArrangement.ArrangedBy.Name;
                 }
             }
             return result;
@@ -2986,11 +2986,11 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            object objContainer = FindControl(p_sControlID);
-            if (objContainer != null)
+            object objControl = FindControl(p_sControlID);
+            if (objControl != null)
             {
-                DropDownBox ddExisting = objContainer as DropDownBox;
-                ddExisting.SelectedValue = p_sDisplayValue;
+                DropDownBox dropDownBox = objControl as DropDownBox;
+                dropDownBox.SelectedValue = p_sDisplayValue;
             }
             else
             {
@@ -3027,7 +3027,7 @@ namespace Welririx.Billing
 
             bool bStatus = true;
 
-            #region Retrieval of Arrangement payments and due date tyep radio button from the dynamic user controls
+            #region Retrieval of Arrangement payments and due date type radio button from the dynamic user controls
 
             #region Payments radio button.
             if (result.IsSuccess)
@@ -3497,7 +3497,7 @@ namespace Welririx.Billing
                     }
                     #endregion
 
-                    #region Validataion for Bimonthly
+                    #region Validation for Bimonthly
 
                     if (paymentArrangement.Frequency.Equals(ArrangementTimeUnit.BiMonthly))
                     {
@@ -3514,7 +3514,7 @@ namespace Welririx.Billing
 
                     #endregion
 
-                    #region Down Payment Greater than Arranged Amount Validataion
+                    #region Down Payment Greater than Arranged Amount Validation
 
                     // Payments Only plans have no fixed total, so the total checks are skipped for
                     // them.
@@ -3538,7 +3538,7 @@ namespace Welririx.Billing
 
                     #endregion
 
-                    #region DownPayment and start date conflict validataion
+                    #region DownPayment and start date conflict validation
 
                     if (p_bProceedFurther)
                     {

@@ -154,25 +154,25 @@ namespace Welririx.Billing
 				if(result.IsSuccess && !result.IsNoDataFound)
 				{
 					int				DaysBehind				= NullDefault.IntDefault;
-					foreach( IPaymentArrangement Payment in PaymentArrangementCollection )
+					foreach( IPaymentArrangement Arrangement in PaymentArrangementCollection )
 					{
 						// Reset per arrangement so a value from the previous row is never reused
 						// when GetDaysBehind leaves the argument untouched.
 						DaysBehind				= NullDefault.IntDefault;
-						Payment.GetDaysBehind( ref DaysBehind );
+						Arrangement.GetDaysBehind( ref DaysBehind );
 
 						// Values must follow the column order above. A closing date equal to the
 						// null default shows as an empty string, and the send notice flag shows as
 						// "Y" or "N".
-						TempTable.Rows.Add( new object[]{ Payment.PaymentArrangementKey,
-															Payment.ArrangementStatus,
-															Payment.StatusDateTime.ToShortDateString(),
+						TempTable.Rows.Add( new object[]{ Arrangement.PaymentArrangementKey,
+															Arrangement.ArrangementStatus,
+															Arrangement.StatusDateTime.ToShortDateString(),
 															DaysBehind,
-															Payment.ArrangedBy.EmployeeID,
-															Converter.CastToDouble( Payment.ArrangedTotalAmount ),
-															Converter.CastToDouble( Payment.ArrangementBalance ),
-															Payment.EndDateTime != NullDefault.DateTimeDefault ? Payment.EndDateTime.ToShortDateString() : "",
-															Payment.isFlaggedForSendNotice ? "Y" : "N"} );
+															Arrangement.ArrangedBy.EmployeeID,
+															Converter.CastToDouble( Arrangement.ArrangedTotalAmount ),
+															Converter.CastToDouble( Arrangement.ArrangementBalance ),
+															Arrangement.EndDateTime != NullDefault.DateTimeDefault ? Arrangement.EndDateTime.ToShortDateString() : "",
+															Arrangement.isFlaggedForSendNotice ? "Y" : "N"} );
 
 
 					}

@@ -353,26 +353,26 @@ namespace Welririx.Billing
             string sMsg = NullDefault.StringDefault;
 
             result += GetMessage("UnArrange", out sMsg);
-            IPaymentArrangement paymentArrangements = base.CompList.GetByID(_componentIDPaymentArrangement) as IPaymentArrangement;
-            if (paymentArrangements != null)
+            IPaymentArrangement paymentArrangement = base.CompList.GetByID(_componentIDPaymentArrangement) as IPaymentArrangement;
+            if (paymentArrangement != null)
             {
-                if (result.IsSuccess == true && (paymentArrangements).CanUnArrange)
+                if (result.IsSuccess == true && paymentArrangement.CanUnArrange)
                     p_objPaymentArrangementCommands.Add(new MenuCommand(sMsg, "OnClickUnArrange"));
 
                 result += GetMessage("FlagSendNotice", out sMsg);
-                if (result.IsSuccess == true && paymentArrangements.CanSendNotice)
+                if (result.IsSuccess == true && paymentArrangement.CanSendNotice)
                     p_objPaymentArrangementCommands.Add(new MenuCommand(sMsg, "OnClickFlagSendNotice"));
 
                 result += GetMessage("UnFlagSendNotice", out sMsg);
-                if (result.IsSuccess == true && paymentArrangements.CanSendNotice)
+                if (result.IsSuccess == true && paymentArrangement.CanSendNotice)
                     p_objPaymentArrangementCommands.Add(new MenuCommand(sMsg, "OnClickUnFlagSendNotice"));
 
                 result += GetMessage("CreateServiceRequest", out sMsg);
-                if (result.IsSuccess == true && paymentArrangements.CanCreateServiceRequest)
+                if (result.IsSuccess == true && paymentArrangement.CanCreateServiceRequest)
                     p_objPaymentArrangementCommands.Add(new MenuCommand(sMsg, "OnClickCreateSR"));
 
                 result += GetMessage("StatusOverrides", out sMsg);
-                if (result.IsSuccess == true && paymentArrangements.CanOverrideStatus)
+                if (result.IsSuccess == true && paymentArrangement.CanOverrideStatus)
                     p_objPaymentArrangementCommands.Add(new MenuCommand(sMsg, "OnClickStatusOverrides"));
             }
             else
@@ -616,11 +616,11 @@ namespace Welririx.Billing
                         lPaymentArrangementKey = Converter.CastToInt(gRow.Cells["PaymentArrangementKey"].Value);
 
                         // A fresh component is created per row, so rows do not share loaded state.
-                        IPaymentArrangement paymentArrangment = base.NewComponent(m_PAYMENTARRANGEMENTMoniker, base.CurrentUser) as IPaymentArrangement;
-                        if (paymentArrangment != null)
+                        IPaymentArrangement paymentArrangement = base.NewComponent(m_PAYMENTARRANGEMENTMoniker, base.CurrentUser) as IPaymentArrangement;
+                        if (paymentArrangement != null)
                         {
-                            paymentArrangment.PaymentArrangementKey = lPaymentArrangementKey;
-                            Result loadResult = paymentArrangment.LoadByKey();
+                            paymentArrangement.PaymentArrangementKey = lPaymentArrangementKey;
+                            Result loadResult = paymentArrangement.LoadByKey();
                             result += loadResult;
 
                             if (loadResult.IsSuccess == false)
@@ -631,13 +631,13 @@ namespace Welririx.Billing
                                 case "STATUSOVERRIDES":
                                     break;
                                 case "FLAGSENDNOTICE":
-                                    result += paymentArrangment.FlagForNotice(true);
+                                    result += paymentArrangement.FlagForNotice(true);
                                     break;
                                 case "UNFLAGSENDNOTICE":
-                                    result += paymentArrangment.FlagForNotice(false);
+                                    result += paymentArrangement.FlagForNotice(false);
                                     break;
                                 case "CREATESR":
-                                    result += paymentArrangment.CreateServiceRequest(_ServiceRequestType);
+                                    result += paymentArrangement.CreateServiceRequest(_ServiceRequestType);
                                     break;
                             }
                         }
