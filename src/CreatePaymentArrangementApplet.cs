@@ -2660,7 +2660,7 @@ namespace Welririx.Billing
             Result result = Result.Success;
             if (buttons[0] != null && Converter.CastToString(buttons[0]).Equals(m_YES))
             {
-                result = result += CallChildApplet(m_PAYMENTARRANGEMENTUNARRANGECONFIRMATIONAPPLETMoniker,
+                result += CallChildApplet(m_PAYMENTARRANGEMENTUNARRANGECONFIRMATIONAPPLETMoniker,
                     new EventDelegate(OnCloseUnarrange), null, true);
             }
             return result;

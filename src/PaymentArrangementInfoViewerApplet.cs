@@ -709,8 +709,7 @@ namespace Welririx.Billing
 		public Result OnSaveArrangementReview()
 		{
 			Result res = Result.Success;
-			Object oArrangementTransaction = this.GetStateValue(m_SVArrangementTransactionTable);
-			DataTable dtArrangementTransaction = (DataTable)oArrangementTransaction;
+			DataTable dtArrangementTransaction = (DataTable)this.GetStateValue(m_SVArrangementTransactionTable);
 			decimal dTotalTransactionAmount = NullDefault.DecimalDefault;
 			if(dtArrangementTransaction != null)
 			{
@@ -1777,8 +1776,7 @@ namespace Welririx.Billing
 					Boolean bEditTermsOption = (Boolean)this.GetStateValue(m_SVEditTermEnabled);
 					res = res + SetControlAttribute(m_EDITTERMSLabel , "Visible" , bEditTermsOption);
 					res = res + SetControlAttribute(m_UNARRANGELabel , "Visible" , true);
-					bEditTermsOption = (Boolean)this.GetStateValue(m_SVApplyTransChgVisible);
-					res = res + SetControlAttribute(m_UPDATETRANSACTIONLabel , "Visible" , bEditTermsOption);
+					res = res + SetControlAttribute(m_UPDATETRANSACTIONLabel , "Visible" , (Boolean)this.GetStateValue(m_SVApplyTransChgVisible));
 				}
 			}
 			else

@@ -59,11 +59,10 @@ namespace Welririx.Billing
                 Result res = Result.Success;
                 // Get the StateValue from page to make sure we're getting all of the values
                 res = this.GetPaymentArrangementRunStateValue(m_SVPAYMENTARRANGEMENTRUNTASKCONDITION, out m_PaymentArrangementRunConfig);
-                object oConfig = m_PaymentArrangementRunConfig;
                 // Serialize the object
-                if (res.IsSuccess && oConfig != null)
+                if (res.IsSuccess && m_PaymentArrangementRunConfig != null)
                 {
-                    oXS.Serialize(oSrWriter, oConfig);
+                    oXS.Serialize(oSrWriter, m_PaymentArrangementRunConfig);
                 }
                 
                 // Return the StringBuilder as a string to be saved in Notification.TaskConfig

@@ -320,14 +320,13 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            Grid _objGrid = p_PaymentArrangementReviewGrid;
-            _objGrid.ID = "grdPaymentArrangementReview";
-            _objGrid.Columns.Clear();
+            p_PaymentArrangementReviewGrid.ID = "grdPaymentArrangementReview";
+            p_PaymentArrangementReviewGrid.Columns.Clear();
 
-            _objGrid.MultiSelect = true;
-            _objGrid.Bind = m_ComponentID_PaymentArrangementCollection;
+            p_PaymentArrangementReviewGrid.MultiSelect = true;
+            p_PaymentArrangementReviewGrid.Bind = m_ComponentID_PaymentArrangementCollection;
 
-            result = InitPaymentArrangementGrid(_objGrid);
+            result = InitPaymentArrangementGrid(p_PaymentArrangementReviewGrid);
 
             return result;
         }
@@ -610,16 +609,13 @@ namespace Welririx.Billing
                 GridState dgState = (GridState)oGridContainer;
                 if (dgState.SelectedRows.Count > 0)
                 {
-                    int lPaymentArrangementKey;
                     foreach (GridState.GridRow gRow in dgState.SelectedRows)
                     {
-                        lPaymentArrangementKey = Converter.CastToInt(gRow.Cells["PaymentArrangementKey"].Value);
-
                         // A fresh component is created per row, so rows do not share loaded state.
                         IPaymentArrangement paymentArrangement = base.NewComponent(m_PAYMENTARRANGEMENTMoniker, base.CurrentUser) as IPaymentArrangement;
                         if (paymentArrangement != null)
                         {
-                            paymentArrangement.PaymentArrangementKey = lPaymentArrangementKey;
+                            paymentArrangement.PaymentArrangementKey = Converter.CastToInt(gRow.Cells["PaymentArrangementKey"].Value);
                             Result loadResult = paymentArrangement.LoadByKey();
                             result += loadResult;
 
