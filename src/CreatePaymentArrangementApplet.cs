@@ -2227,11 +2227,11 @@ namespace Welririx.Billing
 
                 if (result.IsSuccess)
                 {
-                    object ctrlbool = GetStateValue(m_ISADVANCEDCONFIG);
+                    object isAdvancedConfig = GetStateValue(m_ISADVANCEDCONFIG);
 
-                    if (ctrlbool != null)
+                    if (isAdvancedConfig != null)
                     {
-                        if ((bool)ctrlbool)
+                        if ((bool)isAdvancedConfig)
                         {
                             result += SwapView(m_PAYMENTARRANGEMENTUserContainer,
                                 PagePath + m_PAYMENTARRANGEMENTADVANCECONFIGURATIONPage);
@@ -2811,16 +2811,16 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            string strDescription = NullDefault.StringDefault;
+            string strArrangementType = NullDefault.StringDefault;
 
-            result += GetDropDownSelectedValue(m_TYPEDropDown, out strDescription);
+            result += GetDropDownSelectedValue(m_TYPEDropDown, out strArrangementType);
             if (result.IsSuccess)
             {
-                if (strDescription.Equals(Converter.CastToString(TempArrangementType.FixedAmount)))
+                if (strArrangementType.Equals(Converter.CastToString(TempArrangementType.FixedAmount)))
                 {
                     p_objPaymentArrangement.ArrangementType = ArrangementType.FixedAmount;
                 }
-                else if (strDescription.Equals(Converter.CastToString(TempArrangementType.FixedPeriod)))
+                else if (strArrangementType.Equals(Converter.CastToString(TempArrangementType.FixedPeriod)))
                 {
                     if (p_objPaymentArrangement.ArrangementType != ArrangementType.PaymentAmount &&
                         p_objPaymentArrangement.ArrangementType != ArrangementType.FullAmount)
@@ -3371,15 +3371,15 @@ namespace Welririx.Billing
             Result result = Result.Success;
 
             #region Validation
-            object ctrlbool = GetStateValue(m_ISADVANCEDCONFIG);
-            if (ctrlbool != null)
+            object isAdvancedConfig = GetStateValue(m_ISADVANCEDCONFIG);
+            if (isAdvancedConfig != null)
             {
                 IPaymentArrangement paymentArrangement = CompList.GetByID(m_PAYMENTARRANGEMENT) as IPaymentArrangement;
                 if (paymentArrangement != null)
                 {
 
                     #region Advance Configurations
-                    if ((bool)(ctrlbool))
+                    if ((bool)(isAdvancedConfig))
                     {
                         switch (paymentArrangement.ArrangementType)
                         {

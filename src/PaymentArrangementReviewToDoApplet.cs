@@ -89,7 +89,7 @@ namespace Welririx.Billing
         /// Initialises the Payment Arrangement Review Grid
         /// </summary>
         /// <returns>Welririx Framework Result</returns>
-        private Result InitPaymentArrangementGrid(Grid gAccounts)
+        private Result InitPaymentArrangementGrid(Grid gPaymentArrangements)
         {
             Result eResult = Result.Success;
             string sMsg = NullDefault.StringDefault;
@@ -102,7 +102,7 @@ namespace Welririx.Billing
                 _objAcctKeyColumn.HideAlways = true;
                 _objAcctKeyColumn.SortMethod = GridColumnSortMethod.NotSortable;
                 _objAcctKeyColumn.Bind = "PaymentArrangement.Account.AccountKey";
-                gAccounts.Columns.Add(_objAcctKeyColumn);
+                gPaymentArrangements.Columns.Add(_objAcctKeyColumn);
 
 
                 GridColumn _objCycleColumn = new GridColumn("Cycle", "Cycle");
@@ -113,7 +113,7 @@ namespace Welririx.Billing
                 _objCycleColumn.ToolTip = "Meter Reading Cycle";
                 _objCycleColumn.Bind = "PaymentArrangement.Account.MeterReadingCycle";
                 _objCycleColumn.SortMethod = GridColumnSortMethod.None;
-                gAccounts.Columns.Add(_objCycleColumn);
+                gPaymentArrangements.Columns.Add(_objCycleColumn);
 
                 GridColumn _objRouteColumn = new GridColumn("Route", "Route");
                 _objRouteColumn.DataType = DataType.CodeValue;
@@ -123,7 +123,7 @@ namespace Welririx.Billing
                 _objRouteColumn.ToolTip = "Meter Reading Route";
                 _objRouteColumn.Bind = "PaymentArrangement.Account.MeterReadingRoute";
                 _objRouteColumn.SortMethod = GridColumnSortMethod.None;
-                gAccounts.Columns.Add(_objRouteColumn);
+                gPaymentArrangements.Columns.Add(_objRouteColumn);
 
                 GridColumn ColumnServiceAddress = new GridColumn("ServiceAddress", "Service Address");
                 ColumnServiceAddress.DataType = DataType.CodeValue;
@@ -133,7 +133,7 @@ namespace Welririx.Billing
                 ColumnServiceAddress.ToolTip = "Service Address";
                 ColumnServiceAddress.Bind = "PaymentArrangement.Account.ServiceAddressAsString";
                 ColumnServiceAddress.SortMethod = GridColumnSortMethod.None;
-                gAccounts.Columns.Add(ColumnServiceAddress);
+                gPaymentArrangements.Columns.Add(ColumnServiceAddress);
             }
 
             eResult += GetMessage("ArrangementKey", out sMsg);
@@ -146,10 +146,10 @@ namespace Welririx.Billing
                 _objPaymentArrangementColumn.ZoomColumn = "PaymentArrangementKey";
                 _objPaymentArrangementColumn.Bind = "PaymentArrangement.PaymentArrangementKey";
                 _objPaymentArrangementColumn.Format = EditBox.TextFormats.MaskedEdit;
-                gAccounts.Columns.Add(_objPaymentArrangementColumn);
+                gPaymentArrangements.Columns.Add(_objPaymentArrangementColumn);
                 // Rows are identified by PaymentArrangementKey; the action handlers read this cell
                 // by name.
-                gAccounts.KeyColumn = "PaymentArrangementKey";
+                gPaymentArrangements.KeyColumn = "PaymentArrangementKey";
             }
 
             if (eResult.IsSuccess == true)
@@ -162,7 +162,7 @@ namespace Welririx.Billing
                     _objStatusColumn.Width = Unit.Pixel(80);
                     _objStatusColumn.Bind = "PaymentArrangement.ArrangementStatus";
                     _objStatusColumn.Format = EditBox.TextFormats.General;
-                    gAccounts.Columns.Add(_objStatusColumn);
+                    gPaymentArrangements.Columns.Add(_objStatusColumn);
                 }
             }
 
@@ -171,12 +171,12 @@ namespace Welririx.Billing
                 eResult += GetMessage("StatusDate", out sMsg);
                 if (eResult.IsSuccess == true)
                 {
-                    GridColumn _objStausDttmColumn = new GridColumn("StatusDttm", sMsg);
-                    _objStausDttmColumn.DataType = DataType.DateTime;
-                    _objStausDttmColumn.Width = Unit.Pixel(80);
-                    _objStausDttmColumn.Format = EditBox.TextFormats.Date;
-                    _objStausDttmColumn.Bind = "PaymentArrangement.StatusDateTime";
-                    gAccounts.Columns.Add(_objStausDttmColumn);
+                    GridColumn _objStatusDttmColumn = new GridColumn("StatusDttm", sMsg);
+                    _objStatusDttmColumn.DataType = DataType.DateTime;
+                    _objStatusDttmColumn.Width = Unit.Pixel(80);
+                    _objStatusDttmColumn.Format = EditBox.TextFormats.Date;
+                    _objStatusDttmColumn.Bind = "PaymentArrangement.StatusDateTime";
+                    gPaymentArrangements.Columns.Add(_objStatusDttmColumn);
                 }
             }
 
@@ -191,7 +191,7 @@ namespace Welririx.Billing
                     _objNoOfDaysBehind.Bind = "PaymentArrangement.DaysBehind";
                     _objNoOfDaysBehind.Format = EditBox.TextFormats.MaskedEdit;
                     _objNoOfDaysBehind.SortMethod = GridColumnSortMethod.None;
-                    gAccounts.Columns.Add(_objNoOfDaysBehind);
+                    gPaymentArrangements.Columns.Add(_objNoOfDaysBehind);
                 }
             }
 
@@ -206,7 +206,7 @@ namespace Welririx.Billing
                     _objArrangedTotalAmt.Format = EditBox.TextFormats.Currency;
                     _objArrangedTotalAmt.DecimalPlaces = 2;
                     _objArrangedTotalAmt.Bind = "PaymentArrangement.ArrangedTotalAmount";
-                    gAccounts.Columns.Add(_objArrangedTotalAmt);
+                    gPaymentArrangements.Columns.Add(_objArrangedTotalAmt);
 
                 }
             }
@@ -223,7 +223,7 @@ namespace Welririx.Billing
                     _objBalanceThroughToday.DecimalPlaces = 2;
                     _objBalanceThroughToday.Bind = "PaymentArrangement.Balance";
                     _objBalanceThroughToday.SortMethod = GridColumnSortMethod.None;
-                    gAccounts.Columns.Add(_objBalanceThroughToday);
+                    gPaymentArrangements.Columns.Add(_objBalanceThroughToday);
                 }
             }
             if (eResult.IsSuccess == true)
@@ -236,7 +236,7 @@ namespace Welririx.Billing
                     _objSendNoticesFlag.Width = Unit.Pixel(80);
                     _objSendNoticesFlag.Bind = "PaymentArrangement.isFlaggedForSendNotice";
                     _objSendNoticesFlag.Format = EditBox.TextFormats.General;
-                    gAccounts.Columns.Add(_objSendNoticesFlag);
+                    gPaymentArrangements.Columns.Add(_objSendNoticesFlag);
                 }
             }
             if (eResult.IsSuccess == true)
@@ -250,7 +250,7 @@ namespace Welririx.Billing
                     _objArrangedBy.Bind = "PaymentArrangement.ArrangedBy.Name";
                     _objArrangedBy.Format = EditBox.TextFormats.General;
                     _objArrangedBy.SortMethod = GridColumnSortMethod.None;
-                    gAccounts.Columns.Add(_objArrangedBy);
+                    gPaymentArrangements.Columns.Add(_objArrangedBy);
                 }
             }
 
@@ -265,7 +265,7 @@ namespace Welririx.Billing
                 _objAccountNumber.ZoomColumn = "AccountKey";
                 _objAccountNumber.Zoom = "Welririx.Billing.AccountInformationViewerApplet";
                 _objAccountNumber.Bind = "PaymentArrangement.Account.Number";
-                gAccounts.Columns.Add(_objAccountNumber);
+                gPaymentArrangements.Columns.Add(_objAccountNumber);
             }
 
             eResult += PopulatePaymentArrangementGrid(null);
